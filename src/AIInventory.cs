@@ -1,0 +1,63 @@
+using System;
+using CoverShooter;
+using UnityEngine;
+
+public class AIInventory : MonoBehaviour
+{
+	private CharacterMotor characterMotor;
+
+	[SerializeField]
+	private Transform WeaponPlaceTransform;
+
+	public bool RandomWeapon = true;
+
+	public int WeaponID;
+
+	private void Start()
+	{
+		this.characterMotor = base.GetComponent<CharacterMotor>();
+		if (this.RandomWeapon)
+		{
+			// Rerolls until it finds an item that has a prefab and is not a chainsaw. This never
+			// ends if no such item exists.
+			do
+			{
+				this.WeaponID = UnityEngine.Random.Range(0, IngameScript.weaponItems.Items.Length);
+			}
+			while (IngameScript.weaponItems.Items[this.WeaponID].prefab == null || IngameScript.weaponItems.Items[this.WeaponID].type == WeaponType.ChainSaw);
+			this.SetWeapon(this.WeaponID, 0);
+			return;
+		}
+		this.SetWeapon(this.WeaponID, 0);
+	}
+
+	/// <summary>
+	/// Puts item id into weapon slot index, destroying whatever object the slot held before.
+	/// </summary>
+	private void SetWeapon(int id, int index)
+	{
+		Item item = IngameScript.weaponItems.Items[id];
+		WeaponDescription[] weapons = this.characterMotor.Weapons;
+		if (this.WeaponPlaceTransform == null)
+		{
+			// Falls back to the right-hand bone, which needs a humanoid Animator on this object.
+			this.WeaponPlaceTransform = base.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightHand);
+		}
+		GameObject item2 = UnityEngine.Object.Instantiate<GameObject>(item.prefab, this.WeaponPlaceTransform);
+		Gun component = item2.GetComponent<Gun>();
+		if (component)
+		{
+			component.weaponID = id;
+		}
+		item2.name = item.name;
+		if (weapons[index].Item)
+		{
+			UnityEngine.Object.Destroy(weapons[index].Item);
+		}
+		weapons[index].Item = item2;
+		weapons[index].Type = item.type;
+		this.characterMotor.Weapons = weapons;
+		// Selection is passed id + 1, not the slot index.
+		this.characterMotor.InputWeapon(id + 1);
+	}
+}

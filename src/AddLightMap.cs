@@ -1,0 +1,32 @@
+using ExitGames.Client.Photon;
+using UnityEngine;
+
+public class AddLightMap : MonoBehaviour
+{
+	public LightmapData lightmapData;
+
+	public Texture2D texture;
+
+	/// <summary>
+	/// The new lightmap is appended last, so its index equals the old array length. For example,
+	/// with 3 scene lightmaps it lands at index 3.
+	/// </summary>
+	public void Start()
+	{
+		SkinnedMeshRenderer component = base.GetComponent<SkinnedMeshRenderer>();
+		if (component)
+		{
+			lightmapData = new LightmapData();
+			lightmapData.lightmapColor = texture;
+			LightmapData[] lightmaps = LightmapSettings.lightmaps;
+			LightmapData[] array = new LightmapData[lightmaps.Length + 1];
+			for (int i = 0; i < lightmaps.Length; i++)
+			{
+				array[i] = lightmaps[i];
+			}
+			array[lightmaps.Length] = lightmapData;
+			LightmapSettings.lightmaps = array;
+			component.lightmapIndex = lightmaps.Length;
+		}
+	}
+}

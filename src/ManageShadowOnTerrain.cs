@@ -1,0 +1,238 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+/// <summary>
+/// Runtime terrain fixes: moves repaired trees, hides removed ones and paints shadows out of a copy
+/// of the lightmap.
+/// </summary>
+public class ManageShadowOnTerrain : MonoBehaviour
+{
+    private static ManageShadowOnTerrain instance;
+    private Terrain terrain;
+    private List<Vector3[]> PolyChecks = new List<Vector3[]>();
+    private List<int> HideTree = new List<int>();
+    [SerializeField]
+    private TreeInstance[] treeInstances;
+    [SerializeField]
+    private TreeScript[] repairTrees;
+    [SerializeField]
+    private Color fillcolor;
+    public bool Edit;
+    [SerializeField]
+    private Mesh[] TreeMeshes;
+    [SerializeField]
+    private Material[] TreeMaterials;
+    private static Texture2D texture;
+
+    public static void CreateImpostor(GameObject obj, int id)
+    {
+        MeshFilter meshFilter = obj.AddComponent<MeshFilter>();
+        MeshRenderer mr = obj.AddComponent<MeshRenderer>();
+
+
+        TerrainData data = instance.terrain.terrainData;
+        TreeInstance tree = data.treeInstances[id];
+
+        GameObject prefab = data.treePrototypes[tree.prototypeIndex].prefab;
+
+        meshFilter.sharedMesh = instance.TreeMeshes[tree.prototypeIndex];
+        Material mat = instance.TreeMaterials[tree.prototypeIndex];
+        mr.material = mat;
+        Color dd = tree.color;
+        dd.r *= 0.9f;
+        dd.g *= 0.9f;
+        dd.b *= 0.9f;
+        mr.material.color = dd;
+    }
+
+    private void Awake()
+    {
+        texture = null;
+        instance = this;
+        terrain = GetComponent<Terrain>();
+        Repair();
+        // Repair runs once in Awake and the component is turned off afterward; the static calls
+        // still work through instance.
+        enabled = false;
+    }
+    /// <summary>
+    /// Point in Polygon
+    /// </summary>
+    /// <param name="poly"></param>
+    /// <param name="x"></param>
+    /// <param name="z"></param>
+    /// <returns></returns>
+    private static bool Pnpoly(ref Vector3[] poly, float x, float z)
+    {
+        // Even-odd ray test on the XZ plane; y is ignored and points exactly on an edge may go
+        // either way.
+        int num = poly.Length;
+        bool flag = false;
+        int i = 0;
+        int num2 = num - 1;
+        while (i < num)
+        {
+            if (poly[i].z > z != poly[num2].z > z)
+            {
+                if (x < (poly[num2].x - poly[i].x) * (z - poly[i].z) / (poly[num2].z - poly[i].z) + poly[i].x)
+                {
+                    flag = !flag;
+                }
+            }
+            num2 = i++;
+        }
+        return flag;
+    }
+
+
+    public void CopyTreeInstances()
+    {
+        terrain = GetComponent<Terrain>();
+        treeInstances = terrain.terrainData.treeInstances;
+    }
+    /// <summary>
+    /// Calls are batched; all ids queued within 0.05 s are applied in one terrain data write.
+    /// </summary>
+    public static void DeleteTree(int id)
+    {
+        if (instance.terrain != null)
+        {
+            instance.HideTree.Add(id);
+            if (instance.waitc == null)
+                instance.waitc = instance.StartCoroutine(instance.Wait());
+        }
+    }
+
+    private Coroutine waitc;
+    private IEnumerator Wait()
+    {
+        yield return new WaitForSeconds(0.05f);
+        Terrain activeTerrain = Terrain.activeTerrain;
+        TerrainData data = instance.terrain.terrainData;
+        TreeInstance[] trees = data.treeInstances;
+        for (int i = 0; i < HideTree.Count; i++)
+        {
+            int id = HideTree[i];
+            // Trees are hidden by dropping them 200 below rather than removing them, so the other
+            // tree ids stay stable.
+            trees[id].position += Vector3.down * 200;
+        }
+        data.treeInstances = trees;
+        instance.terrain.terrainData = data;
+        HideTree.Clear();
+        waitc = null;
+    }
+    private Coroutine waitc2;
+    /// <summary>
+    /// Batched per 0.5 s. The lightmap is copied once, statically, so edits build up and the baked
+    /// asset is left alone.
+    /// </summary>
+    private IEnumerator Wait2()
+    {
+        yield return new WaitForSeconds(0.5f);
+        LightmapData[] litDatas = LightmapSettings.lightmaps;
+        if (!texture)
+        {
+            Texture2D _2d2 = litDatas[instance.terrain.lightmapIndex].lightmapColor;
+            texture = new Texture2D(_2d2.width, _2d2.height, _2d2.format, false);
+            Graphics.CopyTexture(_2d2, texture);
+        }
+        // Lightmap pixels per world unit; e.g. a 1024 px map on a 512-unit terrain gives 2.
+        float width = (float)texture.width / terrain.terrainData.size.x;
+        float height = (float)texture.height / terrain.terrainData.size.z;
+        Vector3 tpos = terrain.GetPosition();
+        float div = terrain.terrainData.size.x / terrain.terrainData.size.z;
+        for (int i = 0; i < PolyChecks.Count; i++)
+        {
+            Vector3[] poly = PolyChecks[i];
+            float first = poly[0].x;
+            float __polyMaxX = first;
+            float next = poly[0].z;
+            float __polyMaxZ = next;
+            // The pixel at the first vertex is used as the fill color for the whole polygon.
+            Color c = texture.GetPixel(Mathf.RoundToInt((first - tpos.x) * div * width), Mathf.RoundToInt((next - tpos.z) * height));
+            for (int i2 = 1; i2 < poly.Length; i2++)
+            {
+                float nextf = poly[i2].x;
+                if (first > nextf)
+                    first = nextf;
+                if (__polyMaxX < nextf)
+                    __polyMaxX = nextf;
+                nextf = poly[i2].z;
+                if (next > nextf)
+                    next = nextf;
+                if (__polyMaxZ < nextf)
+                    __polyMaxZ = nextf;
+            }
+            __polyMaxX = Mathf.RoundToInt((__polyMaxX - tpos.x) * width);
+            __polyMaxZ = Mathf.RoundToInt((__polyMaxZ - tpos.z) * height);
+
+            float dd;
+            for (int z = Mathf.RoundToInt((next - tpos.z) * height); z < __polyMaxZ; z++)
+            {
+                for (int x = Mathf.RoundToInt((first - tpos.x) * width); x < __polyMaxX; x++)
+                {
+                    if (Pnpoly(ref poly, x / width + tpos.x, z / height + tpos.z))
+                    {
+                        // The x scaling by div only differs from 1 on non-square terrains.
+                        dd = Mathf.RoundToInt(x * div);
+                        texture.SetPixel((int)dd, z, c);
+                    }
+                }
+            }
+        }
+        PolyChecks.Clear();
+        texture.Apply();
+        litDatas[terrain.lightmapIndex].lightmapColor = texture;
+        LightmapSettings.lightmaps = litDatas;
+        waitc2 = null;
+    }
+
+    public static void RemoveShadow(Vector3[] poly)
+    {
+        // Fewer than three points cannot enclose anything.
+        if (!instance || poly.Length < 3)
+            return;
+        instance.PolyChecks.Add(poly);
+        if (instance.waitc2 == null)
+            instance.waitc2 = instance.StartCoroutine(instance.Wait2());
+    }
+    public void FillTrees()
+    {
+        repairTrees = FindObjectsOfType<TreeScript>();
+    }
+    /// <summary>
+    /// Moves each tree whose TreeScript id matches to that object's position, converted to 0..1
+    /// terrain-normalized coordinates.
+    /// </summary>
+    public void Repair()
+    {
+        if (!terrain)
+        {
+            terrain = GetComponent<Terrain>();
+        }
+        TerrainData data = terrain.terrainData;
+        TreeInstance[] trees = data.treeInstances;
+
+
+        Vector3 size = terrain.terrainData.size;
+        for (int i = 0; i < data.treeInstanceCount; i++)
+        {
+            for (int next = 0; next < repairTrees.Length; next++)
+            {
+                if (repairTrees[next].id == i)
+                {
+                    Vector3 pos = repairTrees[next].transform.position;
+                    pos -= terrain.GetPosition();
+                    pos.x /= size.x;
+                    pos.y /= size.y;
+                    pos.z /= size.z;
+                    trees[i].position = pos;
+                    break;
+                }
+            }
+        }
+        data.treeInstances = trees;
+        terrain.terrainData = data;
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so this component does nothing at runtime.
+/// </summary>
+public class amina : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}
