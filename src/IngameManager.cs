@@ -1285,6 +1285,7 @@ public class IngameManager : MonoBehaviour
             for (var i = 0; i < PhotonNetwork.playerList.Length; i++)
             {
                 playerCounterGui.Add(PhotonNetwork.playerList[i].ID);
+                PlayerIDs.Add(PhotonNetwork.playerList[i].ID);
             }
         }
     }

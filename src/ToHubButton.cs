@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 //called to exit from the map to hub scene
 
-public class ToHubButton : MonoBehaviour
+public class ToHubButton : UnityEngine.MonoBehaviour
 {
     public Texture2D ButtonTexture;
     private Rect ButtonRect;

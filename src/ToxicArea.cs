@@ -2,7 +2,7 @@ using UnityEngine;
 using Photon;
 
 
-public class ToxicArea : MonoBehaviour
+public class ToxicArea : UnityEngine.MonoBehaviour
 {
     void OnTriggerEnter(Collider other)
     {

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The canvas of the room the player is in (MainCanvasManager holds it).
+/// </summary>
+public class CurrentRoomCanvas : MonoBehaviour
+{
+}

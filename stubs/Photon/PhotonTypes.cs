@@ -1,0 +1,75 @@
+// Stand-in for Photon PUN's small types (Room, PhotonPlayer, RoomOptions, RPC parts): plain, one process, no network.
+using System;
+using System.Collections.Generic;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+/// <summary>Marks a method that PhotonView.RPC may call.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class PunRPC : Attribute { }
+
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+
+public struct PhotonMessageInfo
+{
+    public readonly PhotonPlayer sender;
+    public readonly PhotonView photonView;
+    public readonly double timestamp;
+
+    public PhotonMessageInfo(PhotonPlayer sender, PhotonView view, double timestamp)
+    {
+        this.sender = sender;
+        photonView = view;
+        this.timestamp = timestamp;
+    }
+}
+
+public class PhotonPlayer
+{
+    public int ID { get; internal set; }
+    public string NickName { get; set; }
+    public bool IsLocal { get { return this == PhotonNetwork.player; } }
+    public bool IsMasterClient { get { return IsLocal && PhotonNetwork.isMasterClient; } }
+
+    internal PhotonPlayer(int id, string nickName) { ID = id; NickName = nickName; }
+    public override string ToString() { return "#" + ID.ToString("00") + " '" + NickName + "'"; }
+}
+
+public class Room
+{
+    public string Name { get; private set; }
+    public int MaxPlayers { get; set; }
+    public Hashtable CustomProperties { get; private set; }
+    public int PlayerCount { get { return Players.Count; } }
+
+    internal readonly List<PhotonPlayer> Players = new List<PhotonPlayer>();
+    internal int LastActor = 1;     // the local player joins as actor 1, host-added players follow
+
+    internal Room(string name, RoomOptions options)
+    {
+        Name = name;
+        MaxPlayers = options != null ? options.MaxPlayers : 0;
+        CustomProperties = new Hashtable();
+        if (options != null && options.CustomRoomProperties != null)
+            foreach (var kv in options.CustomRoomProperties) CustomProperties[kv.Key] = kv.Value;
+    }
+
+    /// <summary>Merges the given properties and tells every live MonoBehaviour.</summary>
+    public void SetCustomProperties(Hashtable propertiesToSet)
+    {
+        foreach (var kv in propertiesToSet) CustomProperties[kv.Key] = kv.Value;
+        PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
+    }
+
+    public override string ToString() { return "Room: '" + Name + "' " + PlayerCount + "/" + MaxPlayers + " players."; }
+}
+
+public class RoomOptions
+{
+    public byte MaxPlayers;
+    public Hashtable CustomRoomProperties;
+}
+
+public class TypedLobby
+{
+    public static readonly TypedLobby Default = new TypedLobby();
+}

@@ -1,0 +1,19 @@
+// Stand-in for Unity's Time (UnityEngine): plain clock that moves only when Host runs frames.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
+
+        static Time() { Host.Resetting += () => { time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f; fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; }; }
+    }
+}

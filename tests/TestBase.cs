@@ -1,0 +1,25 @@
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Every test starts from a fresh engine: the stand-in is static state.</summary>
+public abstract class TestBase
+{
+    protected TestBase()
+    {
+        Host.Reset();
+    }
+
+    /// <summary>A GameObject with a component of type T, as a scene would hold it.</summary>
+    protected static T Make<T>(string name = null) where T : Component
+    {
+        return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+    }
+
+    /// <summary>Sets a field the way Unity's inspector wires it, private [SerializeField] ones included.</summary>
+    protected static void Wire(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    }
+}
