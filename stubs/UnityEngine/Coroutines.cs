@@ -16,7 +16,6 @@ namespace UnityEngine
         internal float waitUntil;      // WaitForSeconds due time
         internal int yieldFrame;       // frame of the last yield (yield null resumes on a later frame)
         internal bool done;
-        internal string invokeName;    // set for Invoke/InvokeRepeating
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -30,8 +29,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction, IDoneWaitable
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
     }
 
     public class ResourceRequest : AsyncOperation

@@ -59,10 +59,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in components) if (c.GetType().Name == type && !c.destroyed) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, false, true); return l.ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, true, includeInactive, true); return l.Count > 0 ? l[0] : default(T); }
+        public T GetComponentInChildren<T>() { var l = new List<T>(); Collect(l, true, false, true); return l.Count > 0 ? l[0] : default(T); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
         public T GetComponentInParent<T>()
@@ -70,12 +68,6 @@ namespace UnityEngine
             for (var t = transform; t != null; t = t.parent)
                 if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
             return default(T);
-        }
-        public T[] GetComponentsInParent<T>()
-        {
-            var l = new List<T>();
-            for (var t = transform; t != null; t = t.parent) t.gameObject.Collect(l, false, true);
-            return l.ToArray();
         }
 
         // Depth-first: this object's components, then its children's (inactive ones skipped unless asked).
@@ -89,7 +81,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool got = false;
@@ -104,9 +95,6 @@ namespace UnityEngine
                 if (go.activeInHierarchy && Engine.PathMatches(go.transform, name)) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.objects.FindAll(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI and Gizmos (UnityEngine): nothing is drawn; a button is true only when the host part clicks its label for that frame.
+// Stand-in for Unity's immediate-mode GUI and Gizmos (UnityEngine): nothing is drawn; a button is true only when the host part clicks its label for that frame; gizmo lines are kept.
 namespace UnityEngine
 {
     public class GUIStyle
@@ -26,8 +26,11 @@ namespace UnityEngine
 
     public static class Gizmos
     {
+        internal static readonly System.Collections.Generic.List<Vector3[]> lines = new System.Collections.Generic.List<Vector3[]>();
+        static Gizmos() => Host.Resetting += lines.Clear;
         public static Color color { get; set; }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
+        // Kept as { from, to } for the host part: what the editor's scene view would show.
+        public static void DrawLine(Vector3 from, Vector3 to) { lines.Add(new[] { from, to }); }
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }

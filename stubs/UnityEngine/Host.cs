@@ -52,14 +52,13 @@ namespace UnityEngine
         internal static int makingAsset;
         internal static string sceneName = ""; internal static int sceneIndex = -1;
         internal static object pendingScene;
-        internal static float levelLoadTime;
 
         internal static void Clear()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             foreach (var a in Resources.All()) Kill(a);
             objects.Clear(); mbs.Clear(); coroutines.Clear(); pendingDestroy.Clear(); scenes.Clear(); enabledSent.Clear();
-            makingAsset = 0; sceneName = ""; sceneIndex = -1; pendingScene = null; levelLoadTime = 0f;
+            makingAsset = 0; sceneName = ""; sceneIndex = -1; pendingScene = null;
         }
         static void Kill(Object o)
         {
@@ -144,8 +143,7 @@ namespace UnityEngine
         {
             LoadPendingScene();
             inFrame = true;
-            Time.unscaledDeltaTime = dt; Time.unscaledTime += dt;
-            Time.deltaTime = dt * Time.timeScale; Time.time += Time.deltaTime; Time.frameCount++;
+            Time.deltaTime = dt; Time.time += dt; Time.frameCount++;
             RunStarts();
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
             {
@@ -236,25 +234,9 @@ namespace UnityEngine
         internal static void StopCoroutine(MonoBehaviour mb, Coroutine co, IEnumerator routine)
         {
             foreach (var c in coroutines.ToArray())
-                if (c.owner == (object)mb && (co != null ? c == (object)co : routine != null ? c.routine == routine : c.invokeName == null))
+                if (c.owner == (object)mb && (co != null ? c == (object)co : routine == null || c.routine == routine))
                 { c.done = true; coroutines.Remove(c); }
         }
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
-        {
-            foreach (var c in coroutines.ToArray())
-                if (c.owner == (object)mb && c.invokeName != null && (name == null || c.invokeName == name)) { c.done = true; coroutines.Remove(c); }
-        }
-        internal static IEnumerator Invoker(MonoBehaviour mb, string name, float time, float repeat)
-        {
-            yield return new WaitForSeconds(time);
-            while (true)
-            {
-                Invoke(mb, name, null);
-                if (repeat < 0f) yield break;
-                yield return new WaitForSeconds(repeat);
-            }
-        }
-
         // ---- destruction ----
         internal static void ScheduleDestroy(Object o, float delay) { pendingDestroy.Add(new KeyValuePair<Object, float>(o, Time.time + delay)); }
         static void DoDestroys()
@@ -274,7 +256,7 @@ namespace UnityEngine
                 if (g.live) Deactivated(g);
                 var all = g.GetComponentsInChildren<Component>(true);
                 foreach (var c in all) if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
-                foreach (var c in all) { c.destroyed = true; c.gameObject.destroyed = true; objects.Remove(c.gameObject); if (c is MonoBehaviour mb) { mbs.Remove(mb); StopCoroutine(mb, null, null); CancelInvoke(mb, null); } }
+                foreach (var c in all) { c.destroyed = true; c.gameObject.destroyed = true; objects.Remove(c.gameObject); if (c is MonoBehaviour mb) { mbs.Remove(mb); StopCoroutine(mb, null, null); } }
                 if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
             }
             else if (o is Component c)
@@ -282,7 +264,7 @@ namespace UnityEngine
                 if (c is Transform) { Debug.LogError("Can't destroy Transform component of '" + c.name + "'."); return; }
                 if (c is MonoBehaviour mb)
                 {
-                    Disable(mb); StopCoroutine(mb, null, null); CancelInvoke(mb, null);
+                    Disable(mb); StopCoroutine(mb, null, null);
                     if (mb.awoken) Call(mb, "OnDestroy");
                     mbs.Remove(mb);
                 }
@@ -334,9 +316,7 @@ namespace UnityEngine
                 if (!g.destroyed && g.transform.parent == null && !g.keepOnLoad) DestroyNow(g);
             sceneIndex = index;
             sceneName = index >= 0 ? scenes[index].Key : (string)which;
-            levelLoadTime = Time.time;
             if (index >= 0) scenes[index].Value?.Invoke();
-            SceneManagement.SceneManager.RaiseLoaded();
         }
     }
 }

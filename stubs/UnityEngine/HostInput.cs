@@ -1,4 +1,4 @@
-// Stand-in host part (UnityEngine.Host, not Unity's API): input, GUI clicks, memory size and the Android calls, as the Unity player would supply them.
+// Stand-in host part (UnityEngine.Host, not Unity's API): input, GUI clicks, gizmo lines, memory size and the Android calls, as the Unity player would supply them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +11,8 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
         // GUI.Button / GUILayout.Button with this label (an image button: its texture's name) return true in the next frame's OnGUI.
         public static void ClickGui(string label) => GUI.Click(label);
+        // The lines that Gizmos.DrawLine drew, each { from, to }.
+        public static List<Vector3[]> GizmoLines => Gizmos.lines;
         public static void SetMemorySize(int mb) => SystemInfo.systemMemorySize = mb;
         // Each call that the Android activity got: "method" or "method arg1 arg2".
         public static List<string> AndroidCalls => AndroidJavaObject.Calls;

@@ -21,16 +21,12 @@ namespace UnityEngine
             return Encoding.UTF8.GetString(ms.ToArray());
         }
         public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
+        static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
             var o = Ser.New(type);
             using (var doc = JsonDocument.Parse(json)) Read(doc.RootElement, o);
             return o;
-        }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using (var doc = JsonDocument.Parse(json)) Read(doc.RootElement, objectToOverwrite);
         }
 
         // Serialized fields, base class first (engine base classes have none); engine structs: their public fields.

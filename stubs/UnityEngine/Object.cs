@@ -49,13 +49,11 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Engine.KeepOnLoad(target); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T), false).ConvertAll(o => (T)o).ToArray(); }
         public static Object FindObjectOfType(Type type) { var l = Engine.FindAll(type, false); return l.Count > 0 ? l[0] : null; }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindAll(type, false).ToArray(); }
     }
 
     // Instantiate: copies a GameObject tree (serialized fields of game scripts, all fields of engine components,

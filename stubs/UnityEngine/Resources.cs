@@ -103,7 +103,7 @@ namespace UnityEngine
             var t = g.transform;
             t.SetParent(parent, false);
             if (n.TryGetProperty("position", out v)) t.localPosition = (Vector3)Value(v, typeof(Vector3), null);
-            if (n.TryGetProperty("rotation", out v)) t.localEulerAngles = (Vector3)Value(v, typeof(Vector3), null);
+            if (n.TryGetProperty("rotation", out v)) t.localRotation = (Quaternion)Value(v, typeof(Quaternion), null);
             if (n.TryGetProperty("scale", out v)) t.localScale = (Vector3)Value(v, typeof(Vector3), null);
             if (n.TryGetProperty("components", out v))
                 foreach (var c in v.EnumerateArray())
@@ -118,12 +118,12 @@ namespace UnityEngine
             return g;
         }
 
-        // Sets the target's fields (or settable properties) named in the JSON object, but "type".
-        static void Fill(object target, JsonElement json, GameObject root)
+        // Sets the target's fields (or settable properties) named in the JSON object, but an asset's or component's "type".
+        static void Fill(object target, JsonElement json, GameObject root, bool skipType = true)
         {
             foreach (var p in json.EnumerateObject())
             {
-                if (p.Name == "type") continue;
+                if (skipType && p.Name == "type") continue;
                 FieldInfo f = null; PropertyInfo pi = null;
                 for (var t = target.GetType(); f == null && pi == null && t != null; t = t.BaseType)
                 {
@@ -180,7 +180,7 @@ namespace UnityEngine
                 throw new FormatException("Resources: cannot read " + v.GetRawText() + " as " + type.Name);
             }
             var o = Ser.New(type);
-            Fill(o, v, root);
+            Fill(o, v, root, false);
             return o;
         }
 

@@ -5,15 +5,10 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
+        internal static float fixedTime;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
 
-        static Time() { Host.Resetting += () => { time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f; fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; }; }
+        static Time() { Host.Resetting += () => { time = deltaTime = fixedTime = 0f; fixedDeltaTime = 0.02f; frameCount = 0; }; }
     }
 }

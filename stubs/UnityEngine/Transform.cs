@@ -15,7 +15,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return lpos; } set { lpos = value; } }
         public Quaternion localRotation { get { return lrot; } set { lrot = value; } }
         public Vector3 localScale { get { return lscale; } set { lscale = value; } }
-        public Vector3 localEulerAngles { get { return lrot.eulerAngles; } set { lrot = Quaternion.Euler(value); } }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
@@ -36,17 +35,17 @@ namespace UnityEngine
         }
         public Vector3 lossyScale { get { return parentT == null ? lscale : Vector3.Scale(parentT.lossyScale, lscale); } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             var q = lpos + lrot * Vector3.Scale(lscale, p);
             return parentT == null ? q : parentT.TransformPoint(q);
         }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentT != null) p = parentT.InverseTransformPoint(p);
             var q = Inverse(lrot) * (p - lpos);
@@ -70,8 +69,7 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { if (parentT != null) SetSiblingIndex(parentT.children.Count - 1); }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
+        void SetSiblingIndex(int index)
         {
             if (parentT == null) return;
             parentT.children.Remove(this);
