@@ -57,7 +57,6 @@ public class AIInventory : MonoBehaviour
 		weapons[index].Item = item2;
 		weapons[index].Type = item.type;
 		this.characterMotor.Weapons = weapons;
-		// Selection is passed id + 1, not the slot index.
-		this.characterMotor.InputWeapon(id + 1);
+		this.characterMotor.InputWeapon(index + 1);
 	}
 }

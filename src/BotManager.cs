@@ -107,9 +107,6 @@ public class BotManager : MonoBehaviour
 
             audioSource.Stop();
 
-            StartCoroutine(BreadInfectionSpawn());
-            StartCoroutine(Timer());
-
             if (!PhotonNetwork.offlineMode && PhotonNetwork.room != null && PhotonNetwork.room.CustomProperties.ContainsKey("difficult"))
             {
                 difficult = (int)PhotonNetwork.room.CustomProperties["difficult"];
@@ -118,6 +115,10 @@ public class BotManager : MonoBehaviour
             {
                 difficult = PlayerPrefs.GetInt("biDifficult", 1);
             }
+
+            // Started once the difficulty is known: Timer's first pass sets wave 0's boss count.
+            StartCoroutine(BreadInfectionSpawn());
+            StartCoroutine(Timer());
 
             if(ResetWave != -1)
             {
@@ -377,7 +378,9 @@ public class BotManager : MonoBehaviour
 
             for(int j = 0; j < ingameManager.CharacterMotors.Count; j++)
             {
-                if (Vector3.Distance(ingameManager.CharacterMotors[j].transform.position, randomPoint) < 40f)
+                // Measured flat: the point is then sampled down onto the navmesh below it.
+                Vector3 d = ingameManager.CharacterMotors[j].transform.position - randomPoint;
+                if (new Vector2(d.x, d.z).magnitude < 40f)
                 {
                     valid = false;
                     break;

@@ -134,8 +134,8 @@ public class FakeObjectScript : MonoBehaviour
     Transform root;
     /// <summary>
     /// Returns true on the first hit whose root is neither this object nor tagged Player. For
-    /// terrain, it counts only when some TerrainChecks point lies above the ground height.
-    /// Otherwise the break ends the scan and the method returns false.
+    /// terrain, it counts only when some TerrainChecks point lies above the ground height;
+    /// otherwise the scan goes on to the next hit.
     /// </summary>
     bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation)
     {
@@ -160,7 +160,7 @@ public class FakeObjectScript : MonoBehaviour
                         if (t.SampleHeight(TerrainChecks[h].position) + t.GetPosition().y < TerrainChecks[h].position.y)
                             return true;
                     }
-                    break;
+                    continue;
                 }
                 return true;
             }

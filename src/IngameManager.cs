@@ -529,7 +529,7 @@ public class IngameManager : MonoBehaviour
             instance.Camera.IsCrosshairEnabled = true;
             KillCamOff();
             KillCounterGui.Reset();
-            SpawnPlayerToMontain(true);
+            SpawnPlayer(pos, Quaternion.identity);
         }
     }
 
@@ -1079,12 +1079,11 @@ public class IngameManager : MonoBehaviour
             if (nearest)
             {
                 closesttransform = null;
+                closest = Mathf.Infinity;
                 for (var i = 0; i < PickUpWeapons.Count; i++)
                 {
                     var v3Test = PickUpWeapons[i].position;
                     var dist = Vector3.Distance(v3Test, pos);
-                    // giveUp also records intermediate nearer-so-far hits, not only the final
-                    // pick. closest is never reset between passes.
                     if (!(closest > dist) || giveUp.Contains(i))
                     {
                         continue;
@@ -1092,13 +1091,13 @@ public class IngameManager : MonoBehaviour
 
                     closest = dist;
                     closesttransform = PickUpWeapons[i];
-                    giveUp.Add(i);
                 }
 
                 if(closesttransform == null)
                 {
                     return weaponPos;
                 }
+                giveUp.Add(PickUpWeapons.IndexOf(closesttransform));
             }
             else
             {

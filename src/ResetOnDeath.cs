@@ -11,7 +11,7 @@ public class ResetOnDeath : MonoBehaviour
 
     /// <summary>
     /// Records the player's death time, by which EndScreenGui ranks it, then shows the end screen.
-    /// The delay also makes the players still alive rank after this one.
+    /// The delay also ranks the players still alive (timed at the later server time) ahead of this one.
     /// </summary>
     public void OnDead()
     {

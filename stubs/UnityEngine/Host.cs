@@ -143,7 +143,7 @@ namespace UnityEngine
         {
             LoadPendingScene();
             inFrame = true;
-            Time.deltaTime = dt; Time.time += dt; Time.frameCount++;
+            Time.deltaTime = dt; Time.clock += dt; Time.time = (float)Time.clock; Time.frameCount++;
             RunStarts();
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
             {
@@ -152,7 +152,6 @@ namespace UnityEngine
                 Each("FixedUpdate");
                 Time.deltaTime = d;
             }
-            RunStarts();
             RunCoroutines(false);
             Each("Update");
             Host.RaiseEngineFrame();
@@ -163,18 +162,15 @@ namespace UnityEngine
             inFrame = false;
             LoadPendingScene();
         }
+        // Start once, at the start of the frame after the script came alive (so before its first Update).
         static void RunStarts()
         {
-            for (bool again = true; again;)
-            {
-                again = false;
-                foreach (var mb in mbs.ToArray())
-                    if (!mb.started && mb.awoken && mb.on && !mb.destroyed && mb.go.live)
-                    {
-                        mb.started = again = true;
-                        if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e);
-                    }
-            }
+            foreach (var mb in mbs.ToArray())
+                if (!mb.started && mb.awoken && mb.on && !mb.destroyed && mb.go.live)
+                {
+                    mb.started = true;
+                    if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e);
+                }
         }
         static void Each(string message)
         {

@@ -14,6 +14,8 @@ namespace UnityEngine
         // The lines that Gizmos.DrawLine drew, each { from, to }.
         public static List<Vector3[]> GizmoLines => Gizmos.lines;
         public static void SetMemorySize(int mb) => SystemInfo.systemMemorySize = mb;
+        // Times PlayerPrefs.Save wrote the prefs to disk.
+        public static int PrefsSaves => PlayerPrefs.saves;
         // Each call that the Android activity got: "method" or "method arg1 arg2".
         public static List<string> AndroidCalls => AndroidJavaObject.Calls;
 

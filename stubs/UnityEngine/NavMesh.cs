@@ -32,9 +32,11 @@ namespace UnityEngine.AI
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
-            path.corners = new[] { sourcePosition, targetPosition };
-            path.status = NavMeshPathStatus.PathComplete;
-            return true;
+            // Both ends must lie on the walkable plane (within 2 units of y = 0, as Unity maps them onto the mesh).
+            bool on = Math.Abs(sourcePosition.y) <= 2f && Math.Abs(targetPosition.y) <= 2f;
+            path.corners = on ? new[] { sourcePosition, targetPosition } : new Vector3[0];
+            path.status = on ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
+            return on;
         }
     }
 

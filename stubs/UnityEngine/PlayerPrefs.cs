@@ -6,7 +6,8 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        static PlayerPrefs() { Host.Resetting += values.Clear; }
+        internal static int saves;   // times the prefs were written to disk
+        static PlayerPrefs() { Host.Resetting += () => { values.Clear(); saves = 0; }; }
 
         static T Get<T>(string key, T defaultValue) { return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue; }
         public static int GetInt(string key) { return Get(key, 0); }
@@ -19,6 +20,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { values[key] = value ?? ""; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
+        public static void Save() { saves++; }
     }
 }

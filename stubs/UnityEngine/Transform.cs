@@ -77,7 +77,7 @@ namespace UnityEngine
         }
 
         // Find("a/b"): a direct child named a, then its child named b.
-        public Transform Find(string n)
+        internal Transform Find(string n)
         {
             var t = this;
             foreach (var part in n.Split('/'))
