@@ -1,23 +1,12 @@
 using System.Linq;
 using CoverShooter;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandardAssets.Cameras;
 using Xunit;
 
 public class MatchEndTests : TestBase
 {
-    /// <summary>The match scene in a mode, run until the local player has spawned.</summary>
-    private static IngameManager Match(int mode)
-    {
-        PlayerPrefs.SetInt("Mode", mode);
-        Scenes.Register();
-        SceneManager.LoadScene("Western");
-        Host.Run(1f);
-        return IngameManager.instance;
-    }
-
     /// <summary>An online match (mode 5) of "Me" with the others, who are in the room from the lobby.</summary>
     private static IngameManager Online(params string[] others)
     {

@@ -4,21 +4,13 @@ using System.Reflection;
 using CoverShooter;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class MatchTests : TestBase
 {
     /// <summary>The match scene in a mode, as Play loads it; its first frame run (Awake, Start).</summary>
-    private static IngameManager Load(int mode)
-    {
-        PlayerPrefs.SetInt("Mode", mode);
-        Scenes.Register();
-        SceneManager.LoadScene("Western");
-        Host.Frame();
-        return IngameManager.instance;
-    }
+    private static IngameManager Load(int mode) => Match(mode, 1f / 60f);
 
     private static T Get<T>(object o, string field) =>
         (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,5 +22,15 @@ public abstract class TestBase
     protected static void Wire(object target, string field, object value)
     {
         target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    }
+
+    /// <summary>The match scene in a mode, as the menu's Play loads it, run for the given seconds.</summary>
+    protected static IngameManager Match(int mode, float seconds = 1f)
+    {
+        PlayerPrefs.SetInt("Mode", mode);
+        Scenes.Register();
+        SceneManager.LoadScene("Western");
+        Host.Run(seconds);
+        return IngameManager.instance;
     }
 }

@@ -8,7 +8,5 @@ namespace UnityEngine
     {
         /// <summary>The PlayFab leaderboards by statistic name (any order; the service sorts them).</summary>
         public static Dictionary<string, List<PlayerLeaderboardEntry>> PlayFabLeaderboards => global::PlayFab.PlayFabClientAPI.Boards;
-        /// <summary>When set, PlayFab calls fail with this message (e.g. "Cannot resolve destination host").</summary>
-        public static string PlayFabErrorMessage { get => global::PlayFab.PlayFabClientAPI.Error; set => global::PlayFab.PlayFabClientAPI.Error = value; }
     }
 }

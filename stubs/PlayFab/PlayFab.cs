@@ -36,20 +36,14 @@ namespace PlayFab
     public static class PlayFabClientAPI
     {
         internal static readonly Dictionary<string, List<PlayerLeaderboardEntry>> Boards = new Dictionary<string, List<PlayerLeaderboardEntry>>();
-        internal static string Error;
-        static PlayFabClientAPI() { UnityEngine.Host.Resetting += () => { Boards.Clear(); Error = null; }; }
+        static PlayFabClientAPI() { UnityEngine.Host.Resetting += () => Boards.Clear(); }
 
         /// <summary>
         /// Answers at once: the statistic's entries by StatValue descending, numbered from 0, from
-        /// StartPosition, at most MaxResultsCount (100 when unset); or the host part's error.
+        /// StartPosition, at most MaxResultsCount (100 when unset).
         /// </summary>
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            if (Error != null)
-            {
-                if (errorCallback != null) errorCallback(new PlayFabError { ErrorMessage = Error });
-                return;
-            }
             var all = new List<PlayerLeaderboardEntry>();
             List<PlayerLeaderboardEntry> board;
             if (request.StatisticName != null && Boards.TryGetValue(request.StatisticName, out board)) all.AddRange(board);
