@@ -52,13 +52,6 @@ public class BuildSystem : MonoBehaviour
     /// <summary>A local copy of a piece, such as an edit preview.</summary>
     public GameObject SpawnSimpleObject(int id, int vID, Vector3 pos, Quaternion rot)
     {
-        GameObject g = Instantiate(Objects[id].Variations[vID], pos, rot);
-        BuildObjScript b = g.GetComponent<BuildObjScript>();
-        if (b)
-        {
-            b.id = id;
-            b.vID = vID;
-        }
-        return g;
+        return Instantiate(Objects[id].Variations[vID], pos, rot);
     }
 }

@@ -29,22 +29,12 @@ public class GuiManager : MonoBehaviour
     [SerializeField] private Color EnemyHealthColor = new Color(1f, 0.2f, 0.2f, 1f);
     [SerializeField] private Color TreeHealthColor = new Color(0.3f, 1f, 0.3f, 1f);
     [SerializeField] private float TreeHealthTime = 2f;
-    private Transform treeHealthTarget;
     private Coroutine treeHealthHide;
 
     void Awake()
     {
         instance = this;
         EndHider.onClick.AddListener(HideEndScreen);
-    }
-
-    void Update()
-    {
-        // The bar goes with its target: a felled tree or a hidden house piece takes it away.
-        if (TreeHealth.gameObject.activeSelf && !treeHealthTarget)
-        {
-            TreeHealth.gameObject.SetActive(false);
-        }
     }
 
     /// <summary>Covers the HUD buttons while a build piece is being drawn.</summary>
@@ -80,7 +70,6 @@ public class GuiManager : MonoBehaviour
     /// </summary>
     public void ShowTreeHealth(float health, Transform target, Vector3 position, bool isEnemy, bool stay)
     {
-        treeHealthTarget = target;
         TreeHealth.gameObject.SetActive(true);
         TreeHealth.transform.position = position;
         TreeHealth.fillAmount = Mathf.Clamp01(health);

@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the leaderboard (top 10 and top 100 of StatisticName) fetched from PlayFab and hands it to
-/// the open LeaderSpawn panel: every RefreshTime seconds, and at once when a saved record named in
-/// syncRecords changes.
+/// the open LeaderSpawn panel: when it starts, and again when a saved record named in syncRecords
+/// changes.
 /// </summary>
 public class PlayFabManager : MonoBehaviour
 {
@@ -31,7 +31,6 @@ public class PlayFabManager : MonoBehaviour
     public List<PlayerLeaderboardEntry> currentTop10LB = new List<PlayerLeaderboardEntry>();
     public List<PlayerLeaderboardEntry> currentTop100LB = new List<PlayerLeaderboardEntry>();
     [SerializeField] private string StatisticName = "online weekly";
-    [SerializeField] private float RefreshTime = 30f;
     private bool loaded;
     private LeaderSpawn handed, seen;
 
@@ -51,7 +50,7 @@ public class PlayFabManager : MonoBehaviour
         {
             CheckRecords();
             GetLeaderboards();
-            for (float t = 0; t < RefreshTime && !CheckRecords(); t += Time.deltaTime)
+            while (!CheckRecords())
             {
                 // A panel opened since the last hand gets the boards already loaded, one frame
                 // later so that its Start (which shows "Loading...") has run.

@@ -14,27 +14,18 @@ public class PlayerManagement : MonoBehaviour
     }
 
     /// <summary>
-    /// A negative amount hits the player's character (through OnHitPhoton on every client, with no
-    /// attacker); a positive one heals it, up to its MaxHealth.
+    /// Hits the player's character by -amount (through OnHitPhoton on every client, with no
+    /// attacker).
     /// </summary>
     public void ModifyHealth(PhotonPlayer player, int amount)
     {
         foreach (CharacterMotor m in IngameManager.instance.CharacterMotors)
         {
-            if (!m || m.isAI || m.photonView.ownerId != player.ID)
-            {
-                continue;
-            }
-            CharacterHealth health = m.GetComponent<CharacterHealth>();
-            if (amount < 0)
+            if (m && !m.isAI && m.photonView.ownerId == player.ID)
             {
                 m.photonView.RPC("OnHitPhoton", PhotonTargets.All, m.transform.position, (float)-amount, -1);
+                return;
             }
-            else
-            {
-                health.SetHealth(health.Health + amount);
-            }
-            return;
         }
     }
 }

@@ -16,10 +16,6 @@ public class SkinManager : MonoBehaviour
 
     private void Awake()
     {
-        if (renderer == null)
-        {
-            renderer = GetComponentInChildren<SkinnedMeshRenderer>();
-        }
         PhotonView view = GetComponent<PhotonView>();
         if (view && view.instantiationData != null)
         {

@@ -11,7 +11,6 @@ public class SpawnEnemies : MonoBehaviour
     public List<CharacterMotor> enemiesCM = new List<CharacterMotor>();
     /// <summary>Resources prefab names of the AI characters (with AIInventory and AiSkinManager).</summary>
     [SerializeField] private string[] Enemies;
-    [SerializeField] private int EnemyCount = 20;
     private int spawned;
     private bool ended;
 
@@ -34,7 +33,7 @@ public class SpawnEnemies : MonoBehaviour
         }
         Vector3[] sp = IngameManager.instance.GetComponent<IngameScript>().SpawnPoints;
         int playerPoint = PhotonNetwork.player.ID % sp.Length;
-        for (int i = 0; i < sp.Length && spawned < EnemyCount; i++)
+        for (int i = 0; i < sp.Length; i++)
         {
             if (i == playerPoint)
             {

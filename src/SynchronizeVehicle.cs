@@ -11,19 +11,6 @@ public class SynchronizeVehicle : Photon.MonoBehaviour
 
     void Update()
     {
-        int id = photonView.viewID;
-        if (User && User.VehicleID == id)
-        {
-            return;
-        }
-        User = null;
-        foreach (CharacterMotor m in IngameManager.instance.CharacterMotors)
-        {
-            if (m && m.VehicleID == id)
-            {
-                User = m;
-                break;
-            }
-        }
+        User = IngameManager.instance.CharacterMotors.Find(m => m && m.VehicleID == photonView.viewID);
     }
 }

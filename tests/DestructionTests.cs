@@ -93,7 +93,10 @@ public class DestructionTests : TestBase
         Assert.Equal("0,1,2,3", Left(a, 0));
         Assert.Equal(3, Fx(3));
 
-        a.Damage(70, wall, false);
+        a.Damage(60, wall, false);   // at 0 it stands
+        Host.Frame();
+        Assert.True(wall && Fx(4) == 0);
+        a.Damage(1, wall, false);
         Host.Frame();
         Assert.False(wall);
         Assert.Equal(3, Fx(4));   // debris
@@ -225,7 +228,10 @@ public class DestructionTests : TestBase
 
         tree.Damage(50, false);
         Assert.Equal(Vector3.one * 0.8f, tree.transform.localScale);
-        tree.Damage(51, true);
+        tree.Damage(50, true);   // at 0 it stands
+        Host.Frame();
+        Assert.True(tree);
+        tree.Damage(1, true);
         Host.Frame();
         Assert.False(tree);
         Assert.Equal(new Vector3(0.1f, -200, 0.2f), TreeAt(0));

@@ -217,10 +217,7 @@ public class MatchEndTests : TestBase
         var body = new GameObject("Body", typeof(VehicleCharacterCollider));
         body.transform.SetParent(car.transform);
         var foot = Scenes.Set(car.AddComponent<FootStep>(), "synchronizeVehicle", sync, "FootTrans", new[] { body.transform });
-        var pool = new GameObject("Pool");
-        pool.SetActive(false);
-        Scenes.Set(pool.AddComponent<Pool>(), "Prefabs", new[] { new GameObject("Hit"), new GameObject("Dust") });
-        pool.SetActive(true);
+        var pool = Object.FindObjectOfType<Pool>();
         car.SetActive(true);
         car.transform.position = new Vector3(100f, 0f, 100f);
 
@@ -248,7 +245,7 @@ public class MatchEndTests : TestBase
 
         foot.SendMessage("OnFootStep", 0);
         var dust = pool.transform.GetChild(0);
-        Assert.Equal("Dust(Clone)", dust.name);
+        Assert.Equal("FootStep(Clone)", dust.name);
         Assert.Equal(body.transform.position, dust.position);
         var ai = Object.FindObjectOfType<SpawnEnemies>().enemiesCM[0];
         body.SendMessage("OnTriggerEnter", ai.GetComponent<Collider>());

@@ -34,8 +34,7 @@ public class MenuPanelTests : TestBase
     public void J2_PanelsPopUpAndTutorial()
     {
         var menu = StartMenu();
-        new GameObject("DailyReward").transform.SetParent(menu.transform, false);
-        Assert.True(menu.RewardAlert.activeSelf);
+        Assert.True(menu.RewardAlert.activeSelf && menu.InstagramAlert.activeSelf);
 
         menu.ShowMenu("DailyReward");
         Assert.Equal("| Daily Reward |", menu.MenuName.text);

@@ -13,20 +13,14 @@ namespace BLINDED_AM_ME
         }
 
         /// <summary>
-        /// numPoints points of the flight from start at velocity under gravity, evenly spread in time
-        /// up to the landing height + below start (the launch height above the ground); the last
-        /// point is the landing.
+        /// numPoints points of the flight from start at velocity under gravity (downwards), evenly
+        /// spread in time up to the landing, height below start; the last point is the landing.
         /// </summary>
         public static Vector3[] Trajectory_Predicted_Path(Vector3 start, Vector3 velocity, Vector3 gravity, float height, int numPoints)
         {
-            // Landing time: start.y + v t + g t^2 / 2 = start.y - height.
-            float g = gravity.y, v = velocity.y, time;
-            if (Mathf.Abs(g) < 1e-6f) time = v < 0f ? height / -v : 0f;
-            else
-            {
-                float d = v * v - 2f * g * height;
-                time = d < 0f ? 0f : Mathf.Max((-v - Mathf.Sqrt(d)) / g, (-v + Mathf.Sqrt(d)) / g);
-            }
+            // Landing time: start.y + v t + g t^2 / 2 = start.y - height, the later root.
+            float g = gravity.y, v = velocity.y;
+            float time = (-v - Mathf.Sqrt(v * v - 2f * g * height)) / g;
             var points = new Vector3[numPoints];
             for (int i = 0; i < numPoints; i++)
             {

@@ -48,12 +48,6 @@ namespace CoverShooter
             }
         }
 
-        void Awake()
-        {
-            if (!HorseScript) HorseScript = GetComponentInChildren<HorseScript>();
-            if (!HorseScript) HorseScript = gameObject.AddComponent<HorseScript>();
-        }
-
         void Start()
         {
             if (GetComponent<AIInventory>()) isAI = true;

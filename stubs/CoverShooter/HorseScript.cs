@@ -14,7 +14,6 @@ namespace CoverShooter
         public float Mass = 100f;
         public float FallSpeed = 20f;
         public float MaxTime = 3f;
-        public bool IsJumping;
         Coroutine jump;
 
         /// <summary>Launches along direction pitched by vertical degrees (positive up) at force / Mass.</summary>
@@ -29,7 +28,6 @@ namespace CoverShooter
 
         IEnumerator Jump(Vector3 velocity)
         {
-            IsJumping = true;
             var motor = GetComponentInParent<CharacterMotor>();
             Transform body = motor ? motor.transform : transform;
             float t = 0f;
@@ -43,7 +41,6 @@ namespace CoverShooter
                 if (pos.y < 0f) pos.y = 0f;
                 body.position = pos;
             }
-            IsJumping = false;
             if (motor && motor == CharacterMotor.myPlayer && IngameManager.instance) IngameManager.instance.ShowWhenJumped();
         }
     }

@@ -4,11 +4,9 @@ namespace UnityEngine
     public static partial class Host
     {
         /// <summary>Makes a room exist so that PhotonNetwork.JoinRoom(name) can enter it.</summary>
-        public static Room AddRoom(string name, RoomOptions options = null)
+        public static void AddRoom(string name)
         {
-            var r = new Room(name, options);
-            PhotonNetwork.Rooms[name] = r;
-            return r;
+            PhotonNetwork.Rooms[name] = new Room(name, null);
         }
 
         /// <summary>Another player joins the current room (actor numbers 2, 3, ...): OnPhotonPlayerConnected.</summary>

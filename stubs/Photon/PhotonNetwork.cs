@@ -20,8 +20,6 @@ public static class PhotonNetwork
         public object[] Args;
     }
 
-    public const int MAX_VIEW_IDS = 1000;
-
     static bool offline, online;
     static int lastViewSubId;
     internal static readonly Dictionary<string, Room> Rooms = new Dictionary<string, Room>();
@@ -54,7 +52,6 @@ public static class PhotonNetwork
             if (value == offline) return;
             offline = value;
             if (!value) LeaveQuietly();
-            else SendMonoMessage("OnConnectedToMaster");
         }
     }
 
@@ -81,13 +78,12 @@ public static class PhotonNetwork
         if (was) SendMonoMessage("OnDisconnectedFromPhoton");
     }
 
-    public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
+    public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
     {
         if (!connected || room != null) return false;
         var r = new Room(roomName ?? Guid.NewGuid().ToString(), roomOptions);
         Rooms[r.Name] = r;
         Enter(r);
-        SendMonoMessage("OnCreatedRoom");
         SendMonoMessage("OnJoinedRoom");
         return true;
     }
@@ -136,7 +132,7 @@ public static class PhotonNetwork
     /// <summary>A new view ID in the local player's range (ID * 1000 + n).</summary>
     public static int AllocateViewID()
     {
-        return Math.Max(player.ID, 0) * MAX_VIEW_IDS + (++lastViewSubId);
+        return Math.Max(player.ID, 0) * 1000 + (++lastViewSubId);
     }
 
     /// <summary>A copy of Resources' prefab; its PhotonViews get a new ID, the local owner and the data before Awake.</summary>

@@ -7,37 +7,22 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, AllBuffered }
 
-public struct PhotonMessageInfo
-{
-    public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
-    public readonly double timestamp;
-
-    public PhotonMessageInfo(PhotonPlayer sender, PhotonView view, double timestamp)
-    {
-        this.sender = sender;
-        photonView = view;
-        this.timestamp = timestamp;
-    }
-}
+/// <summary>The trailing argument of an RPC method; the game reads nothing from it.</summary>
+public struct PhotonMessageInfo { }
 
 public class PhotonPlayer
 {
     public int ID { get; internal set; }
     public string NickName { get; set; }
-    public bool IsLocal { get { return this == PhotonNetwork.player; } }
-    public bool IsMasterClient { get { return IsLocal && PhotonNetwork.isMasterClient; } }
 
     internal PhotonPlayer(int id, string nickName) { ID = id; NickName = nickName; }
-    public override string ToString() { return "#" + ID.ToString("00") + " '" + NickName + "'"; }
 }
 
 public class Room
 {
     public string Name { get; private set; }
-    public int MaxPlayers { get; set; }
     public Hashtable CustomProperties { get; private set; }
     public int PlayerCount { get { return Players.Count; } }
 
@@ -47,7 +32,6 @@ public class Room
     internal Room(string name, RoomOptions options)
     {
         Name = name;
-        MaxPlayers = options != null ? options.MaxPlayers : 0;
         CustomProperties = new Hashtable();
         if (options != null && options.CustomRoomProperties != null)
             foreach (var kv in options.CustomRoomProperties) CustomProperties[kv.Key] = kv.Value;
@@ -60,16 +44,12 @@ public class Room
         PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
     }
 
-    public override string ToString() { return "Room: '" + Name + "' " + PlayerCount + "/" + MaxPlayers + " players."; }
+    public override string ToString() { return "Room: '" + Name + "' " + PlayerCount + " players."; }
 }
 
 public class RoomOptions
 {
-    public byte MaxPlayers;
     public Hashtable CustomRoomProperties;
 }
 
-public class TypedLobby
-{
-    public static readonly TypedLobby Default = new TypedLobby();
-}
+public class TypedLobby { }

@@ -5,16 +5,9 @@ using UnityEngine;
 /// <summary>A networked object's identity: its view ID, owner, spawn data; RPCs run on its own GameObject at once.</summary>
 public class PhotonView : MonoBehaviour
 {
+    public int viewID;
     public int ownerId;
-    public int viewIdField;
     public object[] instantiationData;
-
-    /// <summary>Setting it also sets the owner from the ID's range (ID / 1000), as in PUN.</summary>
-    public int viewID
-    {
-        get { return viewIdField; }
-        set { ownerId = value / PhotonNetwork.MAX_VIEW_IDS; viewIdField = value; }
-    }
 
     public PhotonPlayer owner
     {
@@ -34,19 +27,16 @@ public class PhotonView : MonoBehaviour
     public void TransferOwnership(PhotonPlayer newOwner) { TransferOwnership(newOwner.ID); }
 
     /// <summary>
-    /// Calls the [PunRPC] method of that name on this GameObject's components now, unless the
-    /// targets leave out the local player; buffered targets are kept in PhotonNetwork.BufferedRpcs.
+    /// Calls the [PunRPC] method of that name on this GameObject's components now; buffered
+    /// calls are also kept in PhotonNetwork.BufferedRpcs.
     /// </summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         parameters = parameters ?? new object[0];
-        if (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered || target == PhotonTargets.AllBufferedViaServer)
+        if (target == PhotonTargets.AllBuffered)
             PhotonNetwork.BufferedRpcs.Add(new PhotonNetwork.BufferedRpc { View = this, Method = methodName, Args = parameters });
-        if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
-        if (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
 
-        var info = new PhotonMessageInfo(PhotonNetwork.player, this, PhotonNetwork.ServerTimestamp / 1000.0);
-        var withInfo = new List<object>(parameters) { info }.ToArray();
+        var withInfo = new List<object>(parameters) { new PhotonMessageInfo() }.ToArray();
         bool called = false;
         foreach (var mb in GetComponents<MonoBehaviour>())
         {

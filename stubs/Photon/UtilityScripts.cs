@@ -35,17 +35,8 @@ public class InputToEvent : MonoBehaviour
     static InputToEvent() { Host.Resetting += () => inputHitPos = Vector3.zero; }
 }
 
-/// <summary>Destroys its networked object when clicked (a clicked object gets the OnClick message).</summary>
+/// <summary>Destroys its networked object when clicked; the game only sets how (DestroyByRpc).</summary>
 public class OnClickDestroy : Photon.MonoBehaviour
 {
     public bool DestroyByRpc;
-
-    public void OnClick()
-    {
-        if (DestroyByRpc) photonView.RPC("DestroyRpc", PhotonTargets.AllBuffered);
-        else PhotonNetwork.Destroy(gameObject);
-    }
-
-    [PunRPC]
-    public void DestroyRpc() { Destroy(gameObject); }
 }

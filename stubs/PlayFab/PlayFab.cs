@@ -46,13 +46,13 @@ namespace PlayFab
         {
             var all = new List<PlayerLeaderboardEntry>();
             List<PlayerLeaderboardEntry> board;
-            if (request.StatisticName != null && Boards.TryGetValue(request.StatisticName, out board)) all.AddRange(board);
+            if (Boards.TryGetValue(request.StatisticName, out board)) all.AddRange(board);
             all.Sort((a, b) => b.StatValue.CompareTo(a.StatValue));
             var result = new GetLeaderboardResult();
             int max = request.MaxResultsCount ?? 100;
-            for (int i = Math.Max(0, request.StartPosition); i < all.Count && result.Leaderboard.Count < max; i++)
+            for (int i = request.StartPosition; i < all.Count && result.Leaderboard.Count < max; i++)
                 result.Leaderboard.Add(new PlayerLeaderboardEntry { Position = i, DisplayName = all[i].DisplayName, PlayFabId = all[i].PlayFabId, StatValue = all[i].StatValue });
-            if (resultCallback != null) resultCallback(result);
+            resultCallback(result);
         }
     }
 }

@@ -5,18 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HumanBodyBones
-    {
-        Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
-        LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand,
-        LeftToes, RightToes, LeftEye, RightEye, Jaw, UpperChest = 54, LastBone = 55
-    }
+    public enum HumanBodyBones { Hips, Spine, RightHand, UpperChest }
 
     public struct AnimatorStateInfo
     {
         internal string name;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
         public bool IsName(string name) { return name == this.name || name == "Base Layer." + this.name; }
     }
 
@@ -57,7 +51,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { name = state, normalizedTime = stateTime / stateLength, length = stateLength };
+            return new AnimatorStateInfo { name = state, normalizedTime = stateTime / stateLength };
         }
 
         // A child transform named after the bone, made on the first call.

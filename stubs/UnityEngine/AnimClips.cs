@@ -24,14 +24,8 @@ namespace UnityEngine
         readonly Dictionary<AnimationClip, AnimationClip> map = new Dictionary<AnimationClip, AnimationClip>();
         public RuntimeAnimatorController runtimeAnimatorController;
 
-        public AnimatorOverrideController() { }
         public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
 
-        public AnimationClip this[AnimationClip original]
-        {
-            get { AnimationClip c; return map.TryGetValue(original, out c) ? c : null; }
-            set { map[original] = value; }
-        }
         public void ApplyOverrides(IList<KeyValuePair<AnimationClip, AnimationClip>> overrides)
         {
             foreach (var kv in overrides) if (!ReferenceEquals(kv.Key, null)) map[kv.Key] = kv.Value;

@@ -9,7 +9,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position;
-        public bool hit;
     }
 
     public class NavMeshPath
@@ -25,9 +24,8 @@ namespace UnityEngine.AI
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            float d = Math.Abs(sourcePosition.y);
-            hit = d <= maxDistance ? new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z), hit = true } : default;
-            return hit.hit;
+            hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z) };
+            return Math.Abs(sourcePosition.y) <= maxDistance;
         }
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Mesh and MeshFilter (UnityEngine): plain, real vertex/index data that the scripts read back.
-using System;
 
 namespace UnityEngine.Rendering
 {
@@ -39,7 +38,6 @@ namespace UnityEngine
         public int[] GetTriangles(int submesh) { return (int[])subs[submesh].Clone(); }
         public void SetTriangles(int[] triangles, int submesh)
         {
-            if (submesh >= subs.Length) throw new IndexOutOfRangeException("SetTriangles: submesh " + submesh + " out of range");
             var a = (int[][])subs.Clone(); a[submesh] = (int[])triangles.Clone(); subs = a;
         }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -32,7 +32,6 @@ namespace UnityEngine
 
         internal static void Copy(Texture2D src, Texture2D dst)
         {
-            if (src.w != dst.w || src.h != dst.h) throw new ArgumentException("Graphics.CopyTexture: sizes differ");
             Array.Copy(src.pixels, dst.pixels, src.pixels.Length);
         }
     }
@@ -45,7 +44,5 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         internal Sprite() { }
-        public Texture2D texture { get; internal set; }
-        public Rect rect { get; internal set; }
     }
 }
