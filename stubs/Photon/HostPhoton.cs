@@ -16,7 +16,7 @@ namespace UnityEngine
             if (r == null) throw new System.InvalidOperationException("AddPhotonPlayer needs a room.");
             var p = new PhotonPlayer(++r.LastActor, nickName);
             r.Players.Add(p);
-            PhotonNetwork.SendMonoMessage("OnPhotonPlayerConnected", p);
+            Host.Send("OnPhotonPlayerConnected", p);
             return p;
         }
 
@@ -24,7 +24,7 @@ namespace UnityEngine
         public static void RemovePhotonPlayer(PhotonPlayer player)
         {
             if (PhotonNetwork.room != null && PhotonNetwork.room.Players.Remove(player))
-                PhotonNetwork.SendMonoMessage("OnPhotonPlayerDisconnected", player);
+                Host.Send("OnPhotonPlayerDisconnected", player);
         }
     }
 }

@@ -66,7 +66,7 @@ public static class PhotonNetwork
     public static bool ConnectUsingSettings(string gameVersion)
     {
         online = true;
-        SendMonoMessage("OnConnectedToMaster");
+        Host.Send("OnConnectedToMaster");
         return true;
     }
 
@@ -75,7 +75,7 @@ public static class PhotonNetwork
         bool was = connected;
         offline = online = false;
         LeaveQuietly();
-        if (was) SendMonoMessage("OnDisconnectedFromPhoton");
+        if (was) Host.Send("OnDisconnectedFromPhoton");
     }
 
     public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
@@ -84,7 +84,7 @@ public static class PhotonNetwork
         var r = new Room(roomName ?? Guid.NewGuid().ToString(), roomOptions);
         Rooms[r.Name] = r;
         Enter(r);
-        SendMonoMessage("OnJoinedRoom");
+        Host.Send("OnJoinedRoom");
         return true;
     }
 
@@ -95,11 +95,11 @@ public static class PhotonNetwork
         Room r;
         if (!Rooms.TryGetValue(roomName, out r))
         {
-            SendMonoMessage("OnPhotonJoinRoomFailed", new object[] { (short)32758, "Game does not exist" });
+            Host.Send("OnPhotonJoinRoomFailed", new object[] { (short)32758, "Game does not exist" });
             return true;
         }
         Enter(r);
-        SendMonoMessage("OnJoinedRoom");
+        Host.Send("OnJoinedRoom");
         return true;
     }
 
@@ -107,7 +107,7 @@ public static class PhotonNetwork
     {
         if (room == null) return false;
         LeaveQuietly();
-        SendMonoMessage("OnLeftRoom");
+        Host.Send("OnLeftRoom");
         return true;
     }
 
@@ -161,17 +161,6 @@ public static class PhotonNetwork
     {
         BufferedRpcs.RemoveAll(b => b.View == null || b.View.gameObject == targetGo);
         Object.Destroy(targetGo);
-    }
-
-    /// <summary>Calls the named method (with one argument, or none) on every live MonoBehaviour.</summary>
-    internal static void SendMonoMessage(string message, object arg = null)
-    {
-        foreach (var mb in Object.FindObjectsOfType<MonoBehaviour>())
-        {
-            if (!mb) continue;
-            var m = FindMethod(mb.GetType(), message, x => x.GetParameters().Length <= 1);
-            if (m != null) m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-        }
     }
 
     internal static MethodInfo FindMethod(Type t, string name, Func<MethodInfo, bool> fits)

@@ -41,7 +41,7 @@ public class Room
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
         foreach (var kv in propertiesToSet) CustomProperties[kv.Key] = kv.Value;
-        PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
+        UnityEngine.Host.Send("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
     }
 
     public override string ToString() { return "Room: '" + Name + "' " + PlayerCount + " players."; }
