@@ -9,7 +9,6 @@ using Object = UnityEngine.Object;
 
 public class CreativeTests : TestBase
 {
-    static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
     static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.001f, expected + " != " + actual);
 
     // The match scene in a mode, its first frame run.
@@ -293,7 +292,7 @@ public class CreativeTests : TestBase
         PlayerPrefs.SetInt("Mode", 4);
         var early = new GameObject("LevelSave"); // awake but not started: a quit saves nothing
         early.SetActive(false);
-        Wire(early.AddComponent<LevelSaveSystem>(), "Vehicles", new Transform[0]);
+        Scenes.Set(early.AddComponent<LevelSaveSystem>(), "Vehicles", new Transform[0]);
         early.SetActive(true);
         Host.Send("OnApplicationQuit");
         Assert.False(PlayerPrefs.HasKey("SaveLevel0"));

@@ -17,10 +17,6 @@ public class DestructionTests : TestBase
         return w;
     }
 
-    static T Field<T>(object o, string name)
-    {
-        return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
-    }
 
     static T In<T>(GameObject parent, string name, bool active = true) where T : Component
     {
@@ -88,7 +84,7 @@ public class DestructionTests : TestBase
         var wall = a.Meshtrans[0].gameObject;
 
         Assert.Equal(0, a.Damage(60, wall, true));
-        var bar = Field<Image>(GuiManager.instance, "TreeHealth");
+        var bar = Get<Image>(GuiManager.instance, "TreeHealth");
         Assert.True(bar.gameObject.activeSelf && bar.fillAmount == 0.5f);
         Assert.Equal("0,1,2,3", Left(a, 0));
         Assert.Equal(3, Fx(3));
@@ -129,7 +125,7 @@ public class DestructionTests : TestBase
     public void HouseLodSwitchesByCameraDistanceKeepTheCuts()
     {
         var (a, b) = Houses();
-        Assert.Equal(new[] { "A0", "A1" }, Field<Mesh[]>(a, "Lods").Select(l => l.name));   // loaded at once (4 GB device)
+        Assert.Equal(new[] { "A0", "A1" }, Get<Mesh[]>(a, "Lods").Select(l => l.name));   // loaded at once (4 GB device)
         Assert.Equal(-1, a.Damage(10, new GameObject("Stray"), true));
         a.HideByName("Wall");
         b.HideByName("Ground");   // an anchor never goes
@@ -218,7 +214,7 @@ public class DestructionTests : TestBase
         var mr = tree.GetComponent<MeshRenderer>();
         Assert.Equal(new Color(0.9f, 0.45f, 0.225f, 1f), mr.sharedMaterial.color);
         Assert.Equal(Vector3.one * 0.8f, tree.transform.localScale);
-        Assert.Equal(100f / 150f, Field<Image>(GuiManager.instance, "TreeHealth").fillAmount, 3);
+        Assert.Equal(100f / 150f, Get<Image>(GuiManager.instance, "TreeHealth").fillAmount, 3);
         Assert.Equal(new Vector3(0.1f, 0, 0.2f), TreeAt(0));
         Host.Run(0.1f);
         Assert.Equal(new Vector3(0.1f, -200, 0.2f), TreeAt(0));
@@ -248,7 +244,7 @@ public class DestructionTests : TestBase
         m.Repair();
         Assert.Equal(new Vector3(0.3f, 0, 0.4f), TreeAt(1));
         m.CopyTreeInstances();
-        Assert.Equal(new Vector3(0.1f, 0, 0.2f), Field<TreeInstance[]>(m, "treeInstances")[0].position);
+        Assert.Equal(new Vector3(0.1f, 0, 0.2f), Get<TreeInstance[]>(m, "treeInstances")[0].position);
 
         // Trees felled elsewhere leave the terrain in one write; a shadow caster's polygon is painted out of the lightmap.
         var lm = LightmapSettings.lightmaps[0].lightmapColor;
@@ -286,7 +282,7 @@ public class DestructionTests : TestBase
         box.SendMessage("OnTriggerEnter", player);
         box.SendMessage("OnTriggerEnter", player);
         Assert.Equal("0", box.name);
-        Assert.Equal("1", Field<Text>(score, "ScoreText").text);
+        Assert.Equal("1", Get<Text>(score, "ScoreText").text);
 
         Make<PlayerManagement>();
         var area = Make<ToxicArea>("Toxic");

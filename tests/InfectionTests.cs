@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using CoverShooter;
 using ExitGames.Client.Photon;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,11 +13,8 @@ public class InfectionTests : TestBase
     /// <summary>The match scene in infection mode, as the menu's Play loads it, about a second in.</summary>
     private static BotManager Match(int difficulty, int mode = 10)
     {
-        PlayerPrefs.SetInt("Mode", mode);
         PlayerPrefs.SetInt("biDifficult", difficulty);
-        Host.RegisterScene("Western", Scenes.Western);
-        SceneManager.LoadScene("Western");
-        Host.Run(0.5f);
+        Match(mode, 0.5f);
         return BotManager.instance;
     }
 
@@ -208,7 +203,7 @@ public class InfectionTests : TestBase
         Assert.Equal(4000f * 2.8f, boss.GetComponentInChildren<LodScript>().distances[0], 1);
         Assert.Equal(460f, boss.MaxHealth);
 
-        var bar = (Image)typeof(GuiManager).GetField("TreeHealth", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GuiManager.instance);
+        var bar = Get<Image>(GuiManager.instance, "TreeHealth");
         Shoot(boss, 100f, 2);   // another player's shot
         Assert.Empty(GuiManager.instance.GetComponentsInChildren<Text>());
         Assert.False(bar.gameObject.activeSelf);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using CoverShooter;
 using ExitGames.Client.Photon;
 using UnityEngine;
@@ -11,9 +10,6 @@ public class MatchTests : TestBase
 {
     /// <summary>The match scene in a mode, as Play loads it; its first frame run (Awake, Start).</summary>
     private static IngameManager Load(int mode) => Match(mode, 1f / 60f);
-
-    private static T Get<T>(object o, string field) =>
-        (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
     private static void Near(Vector3 expected, Vector3 actual, float eps = 0.01f) =>
         Assert.True(Vector3.Distance(expected, actual) < eps, expected + " != " + actual);

@@ -28,7 +28,6 @@ public class MenuPanelTests : TestBase
         foreach (var t in root.GetComponentsInChildren<Transform>(true)) if (t.name == name && t != root.transform) return t.gameObject;
         return null;
     }
-    private static T Field<T>(object target, string name) { return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target); }
 
     [Fact]
     public void J2_PanelsPopUpAndTutorial()
@@ -43,7 +42,7 @@ public class MenuPanelTests : TestBase
         Assert.False(menu.RewardAlert.activeSelf);
         menu.ShowMenu("Options");
         Assert.False(menu.InstagramAlert.activeSelf);
-        Assert.False(Field<GameObject>(menu, "logo").activeSelf);
+        Assert.False(Get<GameObject>(menu, "logo").activeSelf);
         menu.ShowMenu("Nothing");
         foreach (Transform panel in menu.transform) Assert.False(panel.gameObject.activeSelf);
 
@@ -146,14 +145,14 @@ public class MenuPanelTests : TestBase
         GameObject money = Child(panel, "AddMoneyAnim(Clone)"), xp = Child(panel, "AddXpAnim(Clone)");
         Assert.Equal(("15", Color.green), (money.GetComponent<Text>().text, money.GetComponent<Text>().color));
         Assert.Equal("150", xp.GetComponent<Text>().text);
-        var moneyText = Field<Text>(panel, "MoneyText");
+        var moneyText = Get<Text>(panel, "MoneyText");
         Assert.Equal("0", moneyText.text);
 
         money.SendMessage("Destroyer");   // the animations' end events
         xp.SendMessage("Destroyer");
         Host.Frame();
         Assert.Equal("15", moneyText.text);
-        Assert.Equal("150/1000", Field<Text>(panel, "XPText").text);
+        Assert.Equal("150/1000", Get<Text>(panel, "XPText").text);
         Assert.Null(Child(panel, "AddMoneyAnim(Clone)"));
     }
 
@@ -166,14 +165,14 @@ public class MenuPanelTests : TestBase
         MoneyPanelScript.AddMoney(-5);
         var spent = Child(panel, "AddMoneyAnim(Clone)").GetComponent<Text>();
         Assert.Equal("-5", spent.text);
-        Assert.Equal(Field<Color>(spent.GetComponent<AddmoneyAnim>(), "degreseColor"), spent.color);
+        Assert.Equal(Get<Color>(spent.GetComponent<AddmoneyAnim>(), "degreseColor"), spent.color);
         Assert.Equal(15, SaveSystem.GetInt("Money"));
 
         MoneyPanelScript.AddXp(999);
         Assert.Null(Child(panel, "LevelUpAnim(Clone)"));
         MoneyPanelScript.AddXp(1);
         Child(panel, "LevelUpAnim(Clone)").SendMessage("Destroyer");
-        Assert.Equal("2", Field<Text>(panel, "LevelText").text);
+        Assert.Equal("2", Get<Text>(panel, "LevelText").text);
     }
 
     [Fact]
@@ -199,7 +198,7 @@ public class MenuPanelTests : TestBase
         menu.SetShopItem(3);
         Assert.Equal("Skin1_3", body.sharedMaterial.name);
         Assert.Equal("Skinav1_", menu.AvailablePrefName);
-        var showPos = Field<Transform>(menu, "ItemShowPos");
+        var showPos = Get<Transform>(menu, "ItemShowPos");
         menu.CurrentShopType = MenuScript.ShopType.ChainSaw;
         menu.SetShopItem(4);
         Assert.Equal("ChainSaw4(Clone)", Child(showPos, "ChainSawPos").transform.GetChild(0).name);
@@ -274,7 +273,7 @@ public class MenuPanelTests : TestBase
         Assert.True(details.panel.activeSelf);
         Assert.Equal("AK", details.Name.text);
         Assert.Equal(new[] { "等级: 低", "破坏: 20", "弹夹容量: 30", "燃烧: 10" },
-            Array.ConvertAll(new[] { "Rank", "Damage", "ClipSize", "FireRate" }, f => Field<Text>(details, f).text));
+            Array.ConvertAll(new[] { "Rank", "Damage", "ClipSize", "FireRate" }, f => Get<Text>(details, f).text));
         details.Select();
         Assert.False(details.panel.activeSelf);
         Assert.Equal(11, PlayerPrefs.GetInt("inventory2"));
@@ -283,7 +282,7 @@ public class MenuPanelTests : TestBase
         WeaponDetails.Show(73, false);
         Assert.True(details.Comingsoon.activeSelf);
         Assert.False(details.SelectBtn.interactable);
-        Assert.Equal("等级: 金色", Field<Text>(details, "Rank").text);
+        Assert.Equal("等级: 金色", Get<Text>(details, "Rank").text);
         WeaponDetails.Show(-1, true);
         Assert.Equal(-1, PlayerPrefs.GetInt("inventory2"));
         Assert.False(details.panel.activeSelf);

@@ -37,8 +37,8 @@ public class OnlineTests : TestBase
     private static JoinPrivateRoom MakeJoinPanel(out InputField input, out Text notExist)
     {
         var join = Asleep<JoinPrivateRoom>();
-        Wire(join, "inputField", input = Make<InputField>());
-        Wire(join, "NotExisit", notExist = Make<Text>());
+        Scenes.Set(join, "inputField", input = Make<InputField>());
+        Scenes.Set(join, "NotExisit", notExist = Make<Text>());
         notExist.gameObject.SetActive(false);
         join.gameObject.SetActive(true);
         Host.Frame();

@@ -18,10 +18,10 @@ public abstract class TestBase
         return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
     }
 
-    /// <summary>Sets a field the way Unity's inspector wires it, private [SerializeField] ones included.</summary>
-    protected static void Wire(object target, string field, object value)
+    /// <summary>Reads a script's field, private ones included, as a test peeks at its state.</summary>
+    protected static T Get<T>(object target, string field)
     {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+        return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
     }
 
     /// <summary>The match scene in a mode, as the menu's Play loads it, run for the given seconds.</summary>

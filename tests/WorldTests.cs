@@ -59,7 +59,7 @@ public class WorldTests : TestBase
         var lod = g.AddComponent<LodScript>();
         lod.Lods = lods;
         lod.distances = new float[] { 100, 400, 1000 };
-        foreach (var f in fields) Wire(lod, f.Item1, f.Item2);
+        foreach (var f in fields) Scenes.Set(lod, f.Item1, f.Item2);
         g.SetActive(true);
         return lod;
     }
@@ -135,7 +135,7 @@ public class WorldTests : TestBase
         LightmapSettings.lightmaps = new[] { new LightmapData(), new LightmapData() };
         var tex = Enumerable.Range(0, 4).Select(i => new Texture2D(1, 1) { name = "map" + i }).ToArray();
         var maps = Obj("Maps", typeof(AddLightMaps), typeof(AddPreLightmaps));
-        Wire(maps.GetComponent<AddLightMaps>(), "textures", new[] { tex[0], tex[1] });
+        Scenes.Set(maps.GetComponent<AddLightMaps>(), "textures", new[] { tex[0], tex[1] });
         var skin = Obj("Skin", typeof(SkinnedMeshRenderer), typeof(AddLightMap));
         skin.GetComponent<AddLightMap>().texture = tex[2];
         var plain = Obj("Plain", typeof(MeshRenderer), typeof(AddLightMap));
@@ -163,12 +163,12 @@ public class WorldTests : TestBase
     {
         var tilt = Make<AddMustRotate>();
         var bone = Obj("Bone", typeof(BoneRotateHelper));
-        Wire(bone.GetComponent<BoneRotateHelper>(), "Offset", new Vector3(0, 90, 0));
+        Scenes.Set(bone.GetComponent<BoneRotateHelper>(), "Offset", new Vector3(0, 90, 0));
         bone.SetActive(true);
         bone.SendMessage("OnValidate");   // as the editor does when Offset is set
         var target = new GameObject("Target").transform;
         var follow = Obj("Follow", typeof(FollowRotate));
-        Wire(follow.GetComponent<FollowRotate>(), "Target", target);
+        Scenes.Set(follow.GetComponent<FollowRotate>(), "Target", target);
         follow.SetActive(true);
         var bob = Make<ugralas>();
         var scroll = Obj("Scroll", typeof(MeshRenderer), typeof(MaterialOffsetAnim));
@@ -215,7 +215,7 @@ public class WorldTests : TestBase
         lowMat.SetTextureScale("_MainTex", new Vector2(4, 1));
         var tiling = Obj("Tiling", typeof(MeshRenderer), typeof(TilingX));
         tiling.GetComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-        Wire(tiling.GetComponent<TilingX>(), "LowMaterial", lowMat);
+        Scenes.Set(tiling.GetComponent<TilingX>(), "LowMaterial", lowMat);
         tiling.SetActive(true);
         Host.Frame();
         tiling.transform.localScale = new Vector3(0.5f, 1, 1);
@@ -242,7 +242,7 @@ public class WorldTests : TestBase
         var village = Make<MeshFilter>("Village");
         var own = village.sharedMesh = new Mesh { vertices = new Vector3[3], uv = new Vector2[3], triangles = new[] { 0, 1, 2 } };
         var one = village.gameObject.AddComponent<BeToOne>();
-        Wire(one, "models", new[] { rock });
+        Scenes.Set(one, "models", new[] { rock });
         var parts = new[] { "Rock (1)", "Rock (2)", "Tree" }.Select(n => { var f = Make<MeshFilter>(n); f.transform.SetParent(village.transform); return f; }).ToArray();
         one.StartReplace();
         Assert.Equal(new[] { rockMesh, rockMesh, null }, parts.Select(p => p.sharedMesh));
@@ -364,7 +364,7 @@ public class WorldTests : TestBase
             var capture = cap.GetComponent<TransparencyCaptureToFile>();
             capture.isSkinCapture = true;
             capture.skinIDLenght = 3;
-            Wire(capture, "clothItems", Resources.Load<ClothItems>("ClothItems"));
+            Scenes.Set(capture, "clothItems", Resources.Load<ClothItems>("ClothItems"));
             for (int i = 0; i < 2; i++) UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MPlayer" + i), cap.transform).name = "M" + i;
             cap.SetActive(true);
             var shots = new List<string>();
