@@ -107,6 +107,9 @@ public class BotManager : MonoBehaviour
 
             audioSource.Stop();
 
+            StartCoroutine(BreadInfectionSpawn());
+            StartCoroutine(Timer());
+
             if (!PhotonNetwork.offlineMode && PhotonNetwork.room != null && PhotonNetwork.room.CustomProperties.ContainsKey("difficult"))
             {
                 difficult = (int)PhotonNetwork.room.CustomProperties["difficult"];
@@ -115,10 +118,6 @@ public class BotManager : MonoBehaviour
             {
                 difficult = PlayerPrefs.GetInt("biDifficult", 1);
             }
-
-            // Started once the difficulty is known: Timer's first pass sets wave 0's boss count.
-            StartCoroutine(BreadInfectionSpawn());
-            StartCoroutine(Timer());
 
             if(ResetWave != -1)
             {

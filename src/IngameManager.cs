@@ -529,7 +529,7 @@ public class IngameManager : MonoBehaviour
             instance.Camera.IsCrosshairEnabled = true;
             KillCamOff();
             KillCounterGui.Reset();
-            SpawnPlayer(pos, Quaternion.identity);
+            SpawnPlayerToMontain(true);
         }
     }
 

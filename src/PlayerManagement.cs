@@ -15,10 +15,15 @@ public class PlayerManagement : MonoBehaviour
 
     /// <summary>
     /// Hits the player's character by -amount (through OnHitPhoton on every client, with no
-    /// attacker).
+    /// attacker); nobody is hit for a view that no player owns.
     /// </summary>
     public void ModifyHealth(PhotonPlayer player, int amount)
     {
+        if (player == null)
+        {
+            return;
+        }
+
         foreach (CharacterMotor m in IngameManager.instance.CharacterMotors)
         {
             if (m && !m.isAI && m.photonView.ownerId == player.ID)

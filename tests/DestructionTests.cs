@@ -288,6 +288,7 @@ public class DestructionTests : TestBase
         var area = Make<ToxicArea>("Toxic");
         area.SendMessage("OnTriggerEnter", player);
         area.SendMessage("OnTriggerEnter", rock);   // no PhotonView
+        PlayerManagement.Instance.ModifyHealth(rock.gameObject.AddComponent<PhotonView>().owner, -10);   // as the area hands on a scene object's view, which no player owns
         Assert.Equal(90f, me.Health);
         Assert.Equal(-1, me.killerID);
         PhotonNetwork.LeaveRoom();

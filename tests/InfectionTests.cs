@@ -49,6 +49,16 @@ public class InfectionTests : TestBase
         bot.GetComponent<PhotonView>().RPC("OnHitPhoton", PhotonTargets.All, Vector3.up, damage, shooter);
     }
 
+    /// <summary>Every zombie of the wave shot as it comes, until the wave's boss fight begins.</summary>
+    private static void ClearWave(BotManager bm, HashSet<Bot> seen = null)
+    {
+        RunUntil(() =>
+        {
+            foreach (var b in bm.Bots.Where(b => b.MaxHealth > 0).ToArray()) { seen?.Add(b); Shoot(b, 100f); }
+            return Line.Contains("Boss");
+        }, 60f);
+    }
+
     [Fact]
     public void J26_WavesCountDownSpawnAndAdvance()
     {
@@ -83,11 +93,7 @@ public class InfectionTests : TestBase
         Me.GetComponent<CharacterHealth>().Health = 40f;
         Shoot(bm.Bots[0], 100f);
         Assert.Equal("波数: 1\t 僵尸: 29", Line);
-        RunUntil(() =>   // every zombie shot as it comes
-        {
-            foreach (var b in bm.Bots.Where(b => b.MaxHealth > 0).ToArray()) { seen.Add(b); Shoot(b, 100f); }
-            return Line.Contains("Boss");
-        });
+        ClearWave(bm, seen);
         Assert.Equal(30, seen.Count);   // the whole wave came before the boss
         Assert.Equal("波数: 1\t Boss: 1", Line);
         Assert.True(music[1].isPlaying && !music[0].isPlaying);   // the boss music
@@ -104,7 +110,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J26_RoomDifficultyBossesPushApartAndRespawnBesideMate()
+    public void J26_RoomDifficultyBossesPushApartAndRespawnOnTheMountain()
     {
         Make<PlayerNetwork>();
         PhotonNetwork.ConnectUsingSettings("1");
@@ -112,10 +118,14 @@ public class InfectionTests : TestBase
         var bob = Host.AddPhotonPlayer("Bob");
         var bm = Match(1, 11);   // the room's difficulty, not the saved one
         Assert.Equal(3, bm.difficult);
-        RunUntil(() => bm.Bots.Count(b => b.MaxHealth > 0) == 2, 3f);
-        Assert.Equal("波数: 0\t Boss: 2", Line);   // wave 0 has bosses above difficulty 1
+        Host.Run(1f);
+        Assert.Equal("最初尸潮: 0:30", Line);   // wave 0 is a countdown, with no bosses at any difficulty
+        Assert.Empty(bm.Bots);
+        ClearWave(bm);
+        RunUntil(() => bm.Bots.Count(b => b.MaxHealth > 0) == 3, 1f);
+        Assert.Equal("波数: 1\t Boss: 3", Line);   // one more boss a difficulty step
         Host.Run(2f);
-        Assert.Equal(2, bm.BotsInvalid.Count);   // the player is up on the hill, off the navmesh
+        Assert.Equal(3, bm.BotsInvalid.Count);   // the player is up on the hill, off the navmesh
         Transform a = bm.BotsInvalid[0], c = bm.BotsInvalid[1];
         a.position = new Vector3(100f, 0f, 100f);
         c.position = new Vector3(100.5f, 0f, 100f);
@@ -123,7 +133,6 @@ public class InfectionTests : TestBase
         Assert.True(Vector3.Distance(a.position, c.position) > a.localScale.x);   // pushed out of each other
 
         var mate = new GameObject("Bob's player");
-        mate.transform.position = new Vector3(60f, 0f, 60f);
         mate.AddComponent<PhotonView>().ownerId = bob.ID;
         mate.AddComponent<CharacterHealth>();
         mate.AddComponent<CharacterMotor>();
@@ -131,8 +140,9 @@ public class InfectionTests : TestBase
         Host.Run(3f);
         Assert.False(Me.IsAlive);
         foreach (var b in bm.Bots.ToArray()) Shoot(b, 1000f);
-        RunUntil(() => Me && Me.IsAlive, 2f);   // the next wave brings the dead player back beside the mate
-        Assert.Equal(new Vector3(59f, 0f, 60f), Me.transform.position);
+        RunUntil(() => Me && Me.IsAlive, 2f);   // the next wave, with a mate alive, brings the dead player back
+        Assert.Contains(Me.transform.position, UnityEngine.Object.FindObjectOfType<IngameScript>().SpawnPoints);
+        Assert.True(Get<GameObject>(IngameManager.instance, "JumpButton").activeSelf);   // to jump down again
         Assert.StartsWith("最初尸潮: 0:3", Line);
     }
 
@@ -193,28 +203,30 @@ public class InfectionTests : TestBase
     public void J27_BossIsBigSlowOnFireAndOnlyItsShooterSeesTheHits()
     {
         var bm = Match(2);
-        RunUntil(() => bm.Bots.Count == 1, 2f);
+        ClearWave(bm);
+        RunUntil(() => bm.Bots.Count == 2, 1f);
         var boss = bm.Bots[0];
         Host.Run(1.2f);
-        Assert.Equal(2.8f, boss.transform.localScale.x, 2);
+        Assert.Equal(3f, boss.transform.localScale.x, 2);
         var animator = boss.GetComponent<Animator>();
-        Assert.Equal(1f / 1.9f, animator.speed, 3);
+        Assert.Equal(1f / 2f, animator.speed, 3);
         Assert.Equal(1, animator.GetBoneTransform(HumanBodyBones.Spine).childCount);   // the fire
-        Assert.Equal(4000f * 2.8f, boss.GetComponentInChildren<LodScript>().distances[0], 1);
-        Assert.Equal(460f, boss.MaxHealth);
+        Assert.Equal(4000f * 3f, boss.GetComponentInChildren<LodScript>().distances[0], 1);
+        Assert.Equal(470f, boss.MaxHealth);
 
         var bar = Get<Image>(GuiManager.instance, "TreeHealth");
         Shoot(boss, 100f, 2);   // another player's shot
         Assert.Empty(GuiManager.instance.GetComponentsInChildren<Text>());
         Assert.False(bar.gameObject.activeSelf);
-        Shoot(boss, 130f);
-        Assert.Equal("130", GuiManager.instance.GetComponentInChildren<Text>().text);
+        Shoot(boss, 135f);
+        Assert.Equal("135", GuiManager.instance.GetComponentInChildren<Text>().text);
         Assert.True(bar.gameObject.activeSelf);
         Assert.Equal(0.5f, bar.fillAmount, 3);
+        int kills = Kills, potions = Me.Potions;
         Shoot(boss, 1000f, 2);   // the other player's kill
         Assert.True(animator.GetBool("Death"));
-        Assert.Equal(0, Kills);
-        Assert.Equal(0, Me.Potions);
+        Assert.Equal(kills, Kills);
+        Assert.Equal(potions, Me.Potions);
     }
 
     private static EndScreenGui DieAfterKills(int difficulty, int kills)
