@@ -267,19 +267,27 @@ public class MenuPanelTests : TestBase
         var menu = StartMenu();
         var slots = OpenWeapons(menu);
         Assert.Equal("ChainSaw", slots[0].ButtonText.text);
+        var list = slots[6..];   // the weapon list after the six slots, an item a weapon
+        Assert.Equal(77, list.Length);
         var details = Object.FindObjectOfType<WeaponDetails>();
         menu.ChangeItem(2);
-        WeaponDetails.Show(11, true);
+        Assert.Equal(new[] { "AK", "低", "损坏: 20" }, new[] { list[11].ButtonText.text, list[11].ButtonText2.text, list[11].ButtonText3.text });
+        list[11].Select();
         Assert.True(details.panel.activeSelf);
+        Assert.False(details.Comingsoon.activeSelf);
         Assert.Equal("AK", details.Name.text);
         Assert.Equal(new[] { "等级: 低", "破坏: 20", "弹夹容量: 30", "燃烧: 10" },
             Array.ConvertAll(new[] { "Rank", "Damage", "ClipSize", "FireRate" }, f => Get<Text>(details, f).text));
         details.Select();
         Assert.False(details.panel.activeSelf);
         Assert.Equal(11, PlayerPrefs.GetInt("inventory2"));
-        Assert.Equal("AK", OpenWeapons(menu)[2].ButtonText.text);
+        slots = OpenWeapons(menu);
+        Assert.Equal("AK", slots[2].ButtonText.text);
+        Assert.Equal(6 + 77, slots.Length);   // the list is made once
 
-        WeaponDetails.Show(73, false);
+        var flareGun = slots[6 + 7];   // no held prefab
+        Assert.Equal(flareGun.notExistColor, flareGun.ItemImage.color);
+        flareGun.Select();
         Assert.True(details.Comingsoon.activeSelf);
         Assert.False(details.SelectBtn.interactable);
         Assert.Equal("等级: 金色", Get<Text>(details, "Rank").text);
