@@ -6,14 +6,13 @@ using Xunit;
 
 public class DestructionTests : TestBase
 {
-    // The match's helpers that a hit reaches: camera, GuiManager's health bar, the effect Pool.
+    // The match scene, with the helpers that a hit reaches (camera, GuiManager's health bar, the effect Pool),
+    // and a World for the test's own objects, which wake with it.
     static GameObject World()
     {
+        Match(4, 0.1f);
         var w = new GameObject("World");
         w.SetActive(false);
-        In<Camera>(w, "Main Camera").tag = "MainCamera";
-        Scenes.Set(In<GuiManager>(w, "GuiManager"), "EndHider", In<Button>(w, "EndHider"), "TreeHealth", In<Image>(w, "TreeHealth", false));
-        Scenes.Set(In<Pool>(w, "Pool"), "Prefabs", Enumerable.Range(0, 5).Select(i => new GameObject("Fx" + i)).ToArray());
         return w;
     }
 
@@ -106,7 +105,7 @@ public class DestructionTests : TestBase
         Assert.Equal(new[] { 0, 1, 2 }, a.Destroyed);
     }
 
-    static int Fx(int kind) { return Pool.instance.transform.Cast<Transform>().Count(t => t.name.StartsWith("Fx" + kind)); }
+    static int Fx(int kind) { return Pool.instance.transform.Cast<Transform>().Count(t => t.name.StartsWith(Get<GameObject[]>(Pool.instance, "Prefabs")[kind].name)); }
 
     static (MergeMesh, MergeMesh) Houses()
     {

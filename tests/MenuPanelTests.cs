@@ -92,7 +92,11 @@ public class MenuPanelTests : TestBase
         Assert.Equal(1, Host.PrefsSaves);
         Assert.Equal((4, 0), (SaveSystem.GetInt("Daily"), SaveSystem.GetInt("Share")));
         Assert.True(menu.RewardAlert.activeSelf);
-        Assert.NotNull(GameObject.Find("DisconnectedPanel(Clone)"));
+        var lost = GameObject.Find("DisconnectedPanel(Clone)").GetComponent<ErrorPopUp>();
+        Assert.Equal("与服务器的连接已断开!", lost.GetComponentInChildren<Text>().text);
+        lost.PressOk();
+        Host.Frame();
+        Assert.Null(GameObject.Find("DisconnectedPanel(Clone)"));
 
         StartMenu(false);
         Assert.Equal(4, SaveSystem.GetInt("Daily"));

@@ -19,9 +19,11 @@ public class MenuTests : TestBase
         Assert.Equal("最好成绩: 3 获胜", main.RecordText.text);
         Assert.Equal(1, System.Array.FindIndex(main.ModeElements, m => m.e[0].activeSelf));
         Assert.Single(main.ModeElements, m => m.e[0].activeSelf);
+        Assert.True(main.RecordText.gameObject.activeSelf);
 
         main.NextSelectMode();
         Assert.Equal((4, "创造模式"), (PlayerPrefs.GetInt("Mode"), main.GameModeText.text));
+        Assert.False(main.RecordText.gameObject.activeSelf);   // no record in this mode
         main.NextSelectMode();
         Assert.Equal(10, PlayerPrefs.GetInt("Mode"));
         main.NextSelectMode();

@@ -322,9 +322,7 @@ public class WorldTests : TestBase
         {
             MainCamera();
             hider = new GameObject("Hider");
-            ramp = new GameObject("Ramp(Clone)", typeof(BuildObjScript));
-            new GameObject("Base").transform.SetParent(ramp.transform);
-            new GameObject("Top", typeof(MeshRenderer)).transform.SetParent(ramp.transform);
+            ramp = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Ramp"));   // a built ramp
             var g = Obj("Modo", typeof(Modo));
             new GameObject("Text", typeof(Text)).transform.SetParent(g.transform);
             modo = g.GetComponent<Modo>();

@@ -61,6 +61,7 @@ namespace UnityEngine
             if (parentT != null) parentT.children.Remove(this);
             parentT = p;
             if (p != null) p.children.Add(this);
+            if (p != null && p.gameObject.asset) Engine.MakeAsset(gameObject);   // a child of a template is part of it
             if (!worldPositionStays) return;
             rotation = rot; position = pos;
             if (p != null) { var ps = p.lossyScale; lscale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z)); }
