@@ -16,7 +16,7 @@ public class ADManager : MonoBehaviour
         get
         {
             if (instance == null)
-            { instance = new ADManager(); }
+            { instance = new GameObject("ADManager").AddComponent<ADManager>(); }
             return instance;
         }
 

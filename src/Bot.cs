@@ -266,10 +266,12 @@ public class Bot : MonoBehaviour
                 if (player && player.photonView.ownerId != photonView.ownerId)
                 {
                     photonView.TransferOwnership(player.photonView.ownerId);
+                    isInvalid = false;
                 }
 
                 // Keeps BotsInvalid in step with isInvalid; addedInvalid stops the same transform
-                // being added twice.
+                // being added twice. A bot handed to another client leaves the list, as that
+                // client now moves it.
                 if (isInvalid)
                 {
                     if (!addedInvalid)
@@ -474,9 +476,12 @@ public class Bot : MonoBehaviour
         steam.gameObject.SetActive(false);
         steam.gameObject.SetActive(true);
 
-        // Ownership is taken first so this client is allowed to destroy the networked object.
-        photonView.TransferOwnership(PhotonNetwork.player);
-        PhotonNetwork.Destroy(photonView);
+        // Only the owner destroys the networked object, so it goes once for all clients.
+        if (photonView.isMine)
+        {
+            photonView.TransferOwnership(PhotonNetwork.player);
+            PhotonNetwork.Destroy(photonView);
+        }
     }
 
     IEnumerator DoorOpener()
@@ -558,9 +563,12 @@ public class Bot : MonoBehaviour
 
         if (Health <= 0 && isAlive)
         {
-            // AllBuffered, so clients joining later also see this bot as dead. The isAlive check
-            // keeps a second lethal hit from sending the death again on this client.
-            photonView.RPC("OnDeadPhoton", PhotonTargets.AllBuffered, hitpoint, AttackerOwnerId);
+            // Only the owner sends the death, AllBuffered, so clients joining later also see this
+            // bot as dead. The isAlive check keeps a second lethal hit from counting again here.
+            if (photonView.isMine)
+                photonView.RPC("OnDeadPhoton", PhotonTargets.AllBuffered, hitpoint, AttackerOwnerId);
+            else
+                isAlive = false;
             int myid = -1;
             if (CharacterMotor.myPlayer)
             {

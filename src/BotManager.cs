@@ -414,7 +414,8 @@ public class BotManager : MonoBehaviour
 
         if(ObserverCount > 0)
         {
-            RandomPoint(ingameManager.CharacterMotors[Random.Range(0, ObserverCount)].transform.position, 50, out var pos, 40f);
+            // With no point found the spawn waits for the next pass.
+            if (!RandomPoint(ingameManager.CharacterMotors[Random.Range(0, ObserverCount)].transform.position, 50, out var pos, 40f)) return;
             // Faces the spawned bot toward the vertical axis through the origin.
             var target = Quaternion.LookRotation(new Vector3(0, pos.y, 0) - pos, Vector3.up);
 
@@ -422,7 +423,7 @@ public class BotManager : MonoBehaviour
             gameObject.SetActive(true);
         } else
         {
-            RandomPoint(transform.position, 1000, out var pos);
+            if (!RandomPoint(transform.position, 1000, out var pos)) return;
             var target = Quaternion.LookRotation(new Vector3(0, pos.y, 0) - pos, Vector3.up);
 
             GameObject gameObject = PhotonNetwork.Instantiate(Enemies[EnemyIndex], pos + Vector3.up * .3f, target, 0, objs);

@@ -156,7 +156,7 @@ public class EndScreenGui : MonoBehaviour
                 if (((PhotonNetwork.ServerTimestamp - IngameManager.instance.StartTime) / 1000f) > 60f)
                 {
                     wintype = 2;
-                    if (myRank + 1 < 4)
+                    if (myRank + 1 <= 4)
                     {
                         wintype = 3;
                     }

@@ -129,7 +129,6 @@ public class IngameManager : MonoBehaviour
         {
             myPlayer = PhotonNetwork.Instantiate("Player" + SaveSystem.GetInt("Character", 0),
                 GetRandomPoint(), rotation, 0, data).transform;
-            JumpBtnPress();
         }
         for (int i = 0; i < ShowWhenJump.Length; i++)
         {
@@ -139,6 +138,11 @@ public class IngameManager : MonoBehaviour
             }
         }
         JumpButton.SetActive(true);
+        // In debug mode the player starts already jumped.
+        if (DebugMode)
+        {
+            JumpBtnPress();
+        }
     }
 
     public List<Transform> CharactersforAim;
@@ -201,7 +205,7 @@ public class IngameManager : MonoBehaviour
             Camera.isKillCam = true;
             KillCamDisp.SetActive(true);
             KillCamDisp.GetComponent<Text>().text = KillCamCharacter.PlayerName;
-            StartCoroutine(AliveCheck());
+            aliveCheck = StartCoroutine(AliveCheck());
             HealthGui.characterHealth = KillCamCharacter.GetComponent<CharacterHealth>();
             var e = FindObjectOfType<EndScreenGui>();
             if (e)
@@ -229,7 +233,10 @@ public class IngameManager : MonoBehaviour
         KillCamDisp.SetActive(false);
         KillCamCharacter = null;
         Camera.isKillCam = false;
+        StopCoroutine(aliveCheck);
     }
+
+    private Coroutine aliveCheck;
 
     public List<CharacterMotor> CharacterMotors = new List<CharacterMotor>();
     public List<Transform> CharacterAim = new List<Transform>();
@@ -283,8 +290,8 @@ public class IngameManager : MonoBehaviour
 
     /// <summary>
     /// Walks forward through CharacterMotors from the current target, wrapping around, to the next
-    /// living character. When currentID is -1 the search starts at index 0. If nobody qualifies,
-    /// the camera target is left unchanged.
+    /// living character. When currentID is -1 the search runs from index 0 to the last. If nobody
+    /// qualifies, the camera target is left unchanged.
     /// </summary>
     public void NextCam()
     {
@@ -298,7 +305,7 @@ public class IngameManager : MonoBehaviour
             }
         }
         KillCamCharacter = null;
-        for (var i = 1; i < CharacterMotors.Count; i++)
+        for (var i = 1; i < CharacterMotors.Count + (currentID == -1 ? 1 : 0); i++)
         {
             var id = currentID + i;
             if (id > CharacterMotors.Count - 1)
@@ -339,7 +346,7 @@ public class IngameManager : MonoBehaviour
         }
 
         KillCamCharacter = null;
-        for (var i = 1; i < CharacterMotors.Count; i++)
+        for (var i = currentID == -1 ? 0 : 1; i < CharacterMotors.Count; i++)
         {
             var id = currentID - i;
             if (id < 0)

@@ -137,9 +137,8 @@ public class LodScript : MonoBehaviour
             StartCoroutine(Check2());
             return;
         }
-        // Low quality levels skip LOD 0, and higher ones stretch the second-to-last range. Running
-        // OnEnable again multiplies the same entry once more.
-        switch (QualitySettings.GetQualityLevel())
+        // Low quality levels skip LOD 0, and higher ones stretch the second-to-last range, once.
+        switch (qualityApplied ? -1 : QualitySettings.GetQualityLevel())
         {
             case 0:
                 startIndex = 1;
@@ -161,6 +160,7 @@ public class LodScript : MonoBehaviour
                 distances[distances.Length - 2] *= 3;
                 break;
         }
+        qualityApplied = true;
         // With at least 600 MB of system memory all async LODs are loaded up front and the cheaper
         // synchronous loop is used.
         if (isAsync && SystemInfo.systemMemorySize >= 600)
@@ -257,10 +257,10 @@ public class LodScript : MonoBehaviour
                     // yield each frame until it clears.
                     while (waiting)
                         yield return w0;
-                    waiting = true;
+                    waiting = holdsWaiting = true;
                     while (rr.isDone == false)
                         yield return w0;
-                    waiting = false;
+                    waiting = holdsWaiting = false;
                     meshFilter.sharedMesh = ((GameObject)rr.asset).GetComponentInChildren<MeshFilter>().sharedMesh;
                     Resources.UnloadUnusedAssets();
                     break;
@@ -286,6 +286,16 @@ public class LodScript : MonoBehaviour
         isAsync = false;
     }
 
+    /// <summary>
+    /// A load cut short by disabling or destroying frees the static flag for the others.
+    /// </summary>
+    private void OnDisable()
+    {
+        if (holdsWaiting)
+            waiting = holdsWaiting = false;
+    }
+
     private static Dictionary<Material, Material> materialD = new Dictionary<Material, Material>();
     private static bool waiting;
+    private bool holdsWaiting, qualityApplied;
 }

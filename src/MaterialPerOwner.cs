@@ -16,11 +16,12 @@ public class MaterialPerOwner : Photon.MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Updates only when ownership changes. An owner missing from PlayerIds gives index -1,
-        // which is out of range.
+        // Updates only when ownership changes. An owner not yet in PlayerIds is tried again
+        // next frame.
         if (photonView.ownerId != assignedColorForUserId)
         {
             int idx = System.Array.IndexOf(PlayerRoomIndexing.instance.PlayerIds, photonView.ownerId);
+            if (idx < 0) return;
             m_Renderer.material.color = FindObjectOfType<ColorPerPlayer>().Colors[idx];
             assignedColorForUserId = photonView.ownerId;
         }

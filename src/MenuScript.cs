@@ -131,7 +131,7 @@ public class MenuScript : MonoBehaviour
         CurrentCharacter.transform.position = Vector3.zero;
         CurrentCharacter.transform.rotation = Quaternion.Euler(0, 137.5f, 0);
 
-        aoc = new AnimatorOverrideController(myAnimator.runtimeAnimatorController);
+        aoc = new AnimatorOverrideController(RealController);
         myclip = Resources.Load<AnimationClip>("E_" + emojitems.names[id]);
 
 
@@ -221,7 +221,7 @@ public class MenuScript : MonoBehaviour
             {
                 Debug.LogError("Time Parse Error");
                 result = DateTime.Today;
-                SaveSystem.GetString("StartTime", calculateDailyToday);
+                SaveSystem.SetString("StartTime", calculateDailyToday);
             }
 
             DateTime now = DateTime.Now;

@@ -184,12 +184,12 @@ public class MergeMesh : MonoBehaviour
                         {
                             yield return w0;
                         }
-                        waiting = true;
+                        waiting = holdsWaiting = true;
                         while (!loadAsync.isDone)
                         {
                             yield return w0;
                         }
-                        waiting = false;
+                        waiting = holdsWaiting = false;
                         meshFilter.sharedMesh = ((GameObject)loadAsync.asset).GetComponentInChildren<MeshFilter>().sharedMesh;
                         Resources.UnloadUnusedAssets();
                     }
@@ -236,6 +236,14 @@ public class MergeMesh : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
         }
     }
+    /// <summary>
+    /// A load cut short by disabling or destroying frees the static flag for the others.
+    /// </summary>
+    private void OnDisable()
+    {
+        if (holdsWaiting)
+            waiting = holdsWaiting = false;
+    }
     [SerializeField]
     private List<int[]> DestroyedAll = new List<int[]>();
     /// <summary>
@@ -244,6 +252,8 @@ public class MergeMesh : MonoBehaviour
     /// </summary>
     public void Load(int[] delaydestroy, int[] d)
     {
+        // The pieces hidden so far are already cut from the current mesh.
+        DestroyedAll[LodIndex] = Destroyed.ToArray();
         bool b = false;
         for (int i = 0; i < d.Length; i++)
         {
@@ -256,6 +266,8 @@ public class MergeMesh : MonoBehaviour
             }
         }
 
+        // Kept ascending, as the cut's single forward pass needs.
+        Destroyed.Sort();
         if (b)
             HideObject(-1, default(PhotonMessageInfo));
         DelayDestroy.AddRange(delaydestroy);
@@ -388,12 +400,12 @@ public class MergeMesh : MonoBehaviour
                         {
                             newTriangles[j++] = triangles[ja];
                         }
-                        j0 = start * 3 + length + 3;
+                        j0 = start * 3 + length;
                         length = MeshTrisIndex[LodIndex].i[i].i[index * 2 + 1];
-                        // Every later piece moves forward by this piece's count plus one.
+                        // Every later piece moves forward by this piece's count.
                         for (int ks = index; ks < mtii0.Length; ks++)
                         {
-                            mtii0[ks] += length + 1;
+                            mtii0[ks] += length;
                         }
                     }
                 }
@@ -587,6 +599,7 @@ public class MergeMesh : MonoBehaviour
     private Vector3 campos;
     private float dist;
     private static bool waiting;
+    private bool holdsWaiting;
     public int LodIndex;
     int[] Destroyc;
     int[] mtms;

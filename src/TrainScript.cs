@@ -22,6 +22,7 @@ public class TrainScript : UnityEngine.MonoBehaviour
     Vector3 relativePos;
     float d1, d2;
     float adist;
+    Quaternion[] wheelRotations;
     // Start is called before the first frame update
     void Start()
     {
@@ -34,6 +35,11 @@ public class TrainScript : UnityEngine.MonoBehaviour
             followdists[i] += Vector3.Distance(trains[0].position, trains[i].position);
         }
         ingameManager = IngameManager.instance;
+        wheelRotations = new Quaternion[Wheels.Length];
+        for (int i = 0; i < Wheels.Length; i++)
+        {
+            wheelRotations[i] = Wheels[i].localRotation;
+        }
     }
 
     void LateUpdate()
@@ -70,9 +76,10 @@ public class TrainScript : UnityEngine.MonoBehaviour
                 p2,
                 0.5f);
         }
+        // The wheels turn by the angle that the shared clock gives, from their pose at start.
         for (int i = 0; i < Wheels.Length; i++)
         {
-            Wheels[i].localRotation *= Quaternion.Euler(0, 0, (((PhotonNetwork.ServerTimestamp - ingameManager.StartTime) / 1000f) * WheelSpeed));
+            Wheels[i].localRotation = wheelRotations[i] * Quaternion.Euler(0, 0, (((PhotonNetwork.ServerTimestamp - ingameManager.StartTime) / 1000f) * WheelSpeed));
         }
     }
 }

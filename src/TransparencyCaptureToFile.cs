@@ -22,6 +22,8 @@ public class TransparencyCaptureToFile : MonoBehaviour {
 
 		//wait for graphics frame to finish
 		yield return new WaitForEndOfFrame(); 
+        // Nothing is left to show once every child is captured.
+        if (n >= transform.childCount) yield break;
         
         // Only child n stays active, so each file holds a single model.
         foreach (Transform item in transform)

@@ -12,7 +12,10 @@ public class VehicleEnter : MonoBehaviour
     /// One shared wait object, reused by every instance's polling loop.
     /// </summary>
     static WaitForSeconds w03 = new WaitForSeconds(0.3f);
-    private void Awake()
+    /// <summary>
+    /// The polling loop starts again each time the vehicle is enabled, as disabling stops it.
+    /// </summary>
+    private void OnEnable()
     {
         VehicleController = GetComponentInParent<MSVehicleControllerFree>();
         synchronizeVehicle= GetComponentInParent<SynchronizeVehicle>();

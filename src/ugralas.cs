@@ -19,6 +19,13 @@ public class ugralas : MonoBehaviour
         startY = transform.position.y;
     }
     /// <summary>
+    /// The first step moves from the sine offset of the moment the object is enabled.
+    /// </summary>
+    private void OnEnable()
+    {
+        lastSinner = Mathf.Sin(Time.time * jumpspeed) * jumpheight;
+    }
+    /// <summary>
     /// Moves by the change in the sine offset since the last step, so other vertical movement is
     /// kept. With jumpspeed 3 one bob lasts about 2.1 s.
     /// </summary>

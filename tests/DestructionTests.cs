@@ -25,8 +25,8 @@ public class DestructionTests : TestBase
         return g.AddComponent<T>();
     }
 
-    // A merged house: piece k has triangles [6k, 6k + 5] (2 of them) in submesh 0 and, for even k, in submesh 1;
-    // a piece's count is its last triangle's offset, as the cut code reads it. links[k] = {mid, id, ...}.
+    // A merged house: piece k has indices [6k, 6k + 5] (2 triangles) in submesh 0 and, for even k, in submesh 1.
+    // links[k] = {mid, id, ...}.
     static MergeMesh House(GameObject parent, string name, string[] pieces, int[][] links, params string[] noDestroy)
     {
         int n = pieces.Length;
@@ -44,7 +44,7 @@ public class DestructionTests : TestBase
                 {
                     bool has = s == 0 || k % 2 == 0;
                     idx[2 * k] = has ? t.Count / 3 : -1;
-                    idx[2 * k + 1] = 1;
+                    idx[2 * k + 1] = 2;
                     if (has) t.AddRange(Enumerable.Range(6 * k, 6));
                 }
                 mesh.SetTriangles(t.ToArray(), s);
@@ -69,11 +69,13 @@ public class DestructionTests : TestBase
         return m;
     }
 
-    // The pieces whose triangles a submesh still holds (a cut leaves (0, 0, 0) triangles at the end, which draw nothing).
+    // The pieces whose triangles a submesh still holds, each whole and nothing else.
     static string Left(MergeMesh m, int sub)
     {
         var t = m.GetComponent<MeshFilter>().sharedMesh.GetTriangles(sub);
-        return string.Join(",", Enumerable.Range(0, t.Length / 3).Where(i => t[3 * i + 1] != 0).Select(i => t[3 * i] / 6).Distinct());
+        var pieces = Enumerable.Range(0, t.Length / 3).Select(i => t[3 * i] / 6).Distinct().ToArray();
+        Assert.Equal(pieces.SelectMany(k => Enumerable.Range(6 * k, 6)), t);
+        return string.Join(",", pieces);
     }
 
     [Fact]
@@ -145,6 +147,8 @@ public class DestructionTests : TestBase
         Assert.Equal("1,2", Left(a, 0));
         Assert.Equal("2", Left(a, 1));
         Assert.Equal(new Vector3(20, 0, 0), a.GetCenter(2));
+        a.Load(new int[0], new[] { 2 });   // the pieces hidden before stay cut once
+        Assert.Equal("1", Left(a, 0));
     }
 
     [Fact]
@@ -152,7 +156,7 @@ public class DestructionTests : TestBase
     {
         Host.SetMemorySize(512);   // LODs load one at a time, each a fresh mesh
         var (a, b) = Houses();
-        a.Load(new[] { 0 }, new[] { 0, 3, 3 });
+        a.Load(new[] { 0 }, new[] { 3, 0, 3 });
         Host.Frame();
         Assert.False(a.Meshtrans[0] || a.Meshtrans[3]);
         Assert.Equal("1,2", Left(a, 0));

@@ -49,6 +49,13 @@ public class InfectionTests : TestBase
         bot.GetComponent<PhotonView>().RPC("OnHitPhoton", PhotonTargets.All, Vector3.up, damage, shooter);
     }
 
+    /// <summary>A killing shot; a zombie that Bob's client owns dies when that client sends its death.</summary>
+    private static void OwnersKill(Bot bot)
+    {
+        Shoot(bot, 1000f);
+        if (!bot.GetComponent<PhotonView>().isMine) bot.GetComponent<PhotonView>().RPC("OnDeadPhoton", PhotonTargets.AllBuffered, Vector3.zero, 1);
+    }
+
     /// <summary>Every zombie of the wave shot as it comes, until the wave's boss fight begins.</summary>
     private static void ClearWave(BotManager bm, HashSet<Bot> seen = null)
     {
@@ -139,7 +146,7 @@ public class InfectionTests : TestBase
         Me.GetComponent<PhotonView>().RPC("OnHitPhoton", PhotonTargets.All, Vector3.zero, 1000f, 3001);
         Host.Run(3f);
         Assert.False(Me.IsAlive);
-        foreach (var b in bm.Bots.ToArray()) Shoot(b, 1000f);
+        foreach (var b in bm.Bots.ToArray()) OwnersKill(b);
         RunUntil(() => Me && Me.IsAlive, 2f);   // the next wave, with a mate alive, brings the dead player back
         Assert.Contains(Me.transform.position, UnityEngine.Object.FindObjectOfType<IngameScript>().SpawnPoints);
         Assert.True(Get<GameObject>(IngameManager.instance, "JumpButton").activeSelf);   // to jump down again
@@ -150,6 +157,11 @@ public class InfectionTests : TestBase
     public void J27_ZombieComesBitesAndDiesToTheShooter()
     {
         var bm = Match(1);
+        var hill = Me.transform.position;
+        Me.transform.position = Vector3.up * 1000f;   // no spawn point within reach of the navmesh
+        Host.Run(31f);
+        Assert.Empty(bm.Bots);
+        Me.transform.position = hill;
         RunUntil(() => bm.Bots.Count > 0);
         var z = bm.Bots[0];
         var data = Data(z);
@@ -197,6 +209,32 @@ public class InfectionTests : TestBase
         Host.Run(3.6f);
         Assert.True(z == null);
         Assert.NotNull(GameObject.Find("FX_Steam(Clone)"));
+    }
+
+    [Fact]
+    public void J27_ZombieHandedToAnotherClientIsMovedAndKilledThere()
+    {
+        Make<PlayerNetwork>();
+        PhotonNetwork.ConnectUsingSettings("1");
+        PhotonNetwork.CreateRoom("Z");
+        var bob = Host.AddPhotonPlayer("Bob");
+        var bm = Match(1, 11);
+        RunUntil(() => bm.Bots.Count > 0);
+        var z = bm.Bots[0];
+        var view = z.GetComponent<PhotonView>();
+        PhotonNetwork.Instantiate("Player0", z.transform.position + new Vector3(3f, 10f, 0f), Quaternion.identity, 0).GetPhotonView().ownerId = bob.ID;
+        RunUntil(() => !view.isMine, 2f);   // Bob's player, off the navmesh, is the nearest
+        Host.Frame();
+        var at = z.transform.position;
+        Host.Run(0.5f);
+        Assert.Equal(at, z.transform.position);   // Bob's client walks it now
+        Assert.False(bm.BotsInvalid.Contains(z.transform));
+        Shoot(z, 1000f);
+        Assert.DoesNotContain(PhotonNetwork.BufferedRpcs, r => r.Method == "OnDeadPhoton");   // the owner sends the death
+        Assert.False(z.GetComponent<Animator>().GetBool("Death"));
+        view.RPC("OnDeadPhoton", PhotonTargets.AllBuffered, Vector3.zero, 1);
+        Host.Run(4f);
+        Assert.True(z);   // Bob's client destroys it, not this one
     }
 
     [Fact]

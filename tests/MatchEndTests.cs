@@ -113,21 +113,21 @@ public class MatchEndTests : TestBase
     [Fact]
     public void J23_DeathShowsTheRankThenTheKillCamFollowsTheKiller()
     {
-        var im = Online("Bob", "Cid", "(4)Dan");
+        var im = Online("Bob", "Cid", "(4)Dan", "Eve");
         var bob = Remote(2);
         var cid = Remote(3);
         Host.RemovePhotonPlayer(PhotonNetwork.playerList[3]);
         Assert.Equal("Dan 断开", EventDisp.instance.transform.GetChild(0).GetComponent<Text>().text);
-        Assert.Equal("3", Object.FindObjectOfType<PlayerCounterGui>().transform.GetChild(0).GetComponent<Text>().text);
+        Assert.Equal("4", Object.FindObjectOfType<PlayerCounterGui>().transform.GetChild(0).GetComponent<Text>().text);
 
         Host.Run(60f);
         KillCounterGui.Add();
         Kill(CharacterMotor.myPlayer, 2);
         Host.Run(2.1f);
         Assert.True(Hud("EndScreen").activeSelf);
-        Assert.Equal("#3", EndLine(3, 0));
+        Assert.Equal("#4", EndLine(3, 0));
         Assert.Equal("1 击败!", EndLine(3, 1));
-        Assert.Equal(2 + 3, SaveSystem.GetInt("wam"));
+        Assert.Equal(2 + 3, SaveSystem.GetInt("wam"));   // places 2 to 4 pay 3
         Assert.Equal(50, SaveSystem.GetInt("wax"));
 
         Host.Run(2.5f);
@@ -149,6 +149,9 @@ public class MatchEndTests : TestBase
         im.KillCamOff();
         Assert.False(Hud("KillCamDisp").activeSelf);
         Assert.False(im.Camera.isKillCam);
+        var eve = Remote(5);
+        im.PrevCam();   // with no one watched, from the last
+        Assert.Same(eve, im.Camera.Target);
     }
 
     [Fact]
@@ -233,6 +236,9 @@ public class MatchEndTests : TestBase
         Host.Run(0.4f);
         enter.SetActive(false);
         Assert.False(Hud("EnterButton").activeSelf);
+        enter.SetActive(true);
+        Host.Run(0.4f);
+        Assert.True(Hud("EnterButton").activeSelf);
 
         me.VehicleID = 900;
         im.VehicleCamera();
@@ -275,7 +281,9 @@ public class MatchEndTests : TestBase
         var cars = new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 100f) }
             .Select(p => { var t = new GameObject("Car").transform; t.position = p; return t; }).ToArray();
         var loop = Scenes.Set(go.AddComponent<TrainManager>(), "WayPoint", points);
-        Scenes.Set(go.AddComponent<TrainScript>(), "trainManager", loop, "trains", cars, "bdists", new[] { 10f, 10f }, "Wheels", new Transform[0]);
+        var wheel = new GameObject("Wheel").transform;
+        wheel.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+        Scenes.Set(go.AddComponent<TrainScript>(), "trainManager", loop, "trains", cars, "bdists", new[] { 10f, 10f }, "Wheels", new[] { wheel });
         var start = IngameManager.instance.StartTime;
         System.Func<float> lead = () => (PhotonNetwork.ServerTimestamp - start) / 1000f / 20f % 1f * 1200f;
         go.SetActive(true);
@@ -289,5 +297,7 @@ public class MatchEndTests : TestBase
         Assert.True(Near(loop.GetPoint(lead()), cars[0].position));
         Assert.True(Near(new Vector3(-0.6f, 0f, 0.8f), cars[0].forward));
         Assert.True(Near(loop.GetPoint(lead() - 100f), cars[1].position));
+        var turned = Quaternion.Euler(-90f, 0f, 0f) * Quaternion.Euler(0f, 0f, (PhotonNetwork.ServerTimestamp - start) / 1000f * 2f);
+        Assert.True(Mathf.Abs(Quaternion.Dot(turned, wheel.localRotation)) > 0.9999f);   // 2 degrees a second of the clock
     }
 }

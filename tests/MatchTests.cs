@@ -75,6 +75,7 @@ public class MatchTests : TestBase
         Assert.Equal(0f, p.y);
         Assert.False(im.CheckBound(p) || IngameManager.isOnStorm(p));
         Assert.True(Vector3.Distance(p, im.transform.position) <= 100f);
+        Assert.True(im.ShowWhenJump[0].activeSelf && !Get<GameObject>(im, "JumpButton").activeSelf);
     }
 
     [Fact]

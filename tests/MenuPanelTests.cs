@@ -135,6 +135,10 @@ public class MenuPanelTests : TestBase
         menu = StartMenu(false);
         Assert.Equal(12, SaveSystem.GetInt("Daily"));
         Assert.False(menu.RewardAlert.activeSelf);
+
+        SaveSystem.SetString("StartTime", "yesterday");   // unreadable: counted from today on
+        StartMenu(false);
+        Assert.Equal(DateTime.Today.ToString("O"), SaveSystem.GetString("StartTime"));
     }
 
     [Fact]
@@ -250,6 +254,7 @@ public class MenuPanelTests : TestBase
         Host.Run(0.5f);
         menu.ShowAnimation(5);
         Assert.Equal("E_Dance", animator.runtimeAnimatorController.animationClips[1].name);
+        Assert.Same(real, ((AnimatorOverrideController)animator.runtimeAnimatorController).runtimeAnimatorController);   // not over the first emote's
         Host.Run(0.8f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Emoji"));
         Assert.NotSame(real, animator.runtimeAnimatorController);

@@ -235,6 +235,11 @@ public class OnlineTests : TestBase
         cube.GetComponent<PhotonView>().TransferOwnership(bob);
         Host.Frame();
         Assert.Equal(colors[1], cube.material.color);
+        cube.GetComponent<PhotonView>().TransferOwnership(3);   // not in the room yet
+        Assert.DoesNotContain("Exception", Output(Host.Frame));
+        Host.AddPhotonPlayer("Cid");
+        Host.Frame();
+        Assert.Equal(colors[2], cube.material.color);
     }
 
     [Fact]

@@ -24,6 +24,16 @@ public abstract class TestBase
         return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
     }
 
+    /// <summary>What act prints (Debug.Log, print), one line per entry, joined by spaces.</summary>
+    protected static string Output(System.Action act)
+    {
+        var old = System.Console.Out;
+        var w = new System.IO.StringWriter();
+        System.Console.SetOut(w);
+        try { act(); } finally { System.Console.SetOut(old); }
+        return string.Join(" ", w.ToString().Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
+    }
+
     /// <summary>The match scene in a mode, as the menu's Play loads it, run for the given seconds.</summary>
     protected static IngameManager Match(int mode, float seconds = 1f)
     {

@@ -27,16 +27,6 @@ public class WorldTests : TestBase
         return cam;
     }
 
-    /// <summary>What act prints (Debug.Log, print), one line per entry, joined by spaces.</summary>
-    private static string Output(Action act)
-    {
-        var old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { act(); } finally { Console.SetOut(old); }
-        return string.Join(" ", w.ToString().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
-    }
-
     private static void InTempDir(Action<string> act)
     {
         var old = Environment.CurrentDirectory;
@@ -118,6 +108,9 @@ public class WorldTests : TestBase
         Assert.Same(meshes[1], Shown(all));
         Assert.Same(meshes[1], Shown(one));
         Assert.All(one.Lods, m => Assert.Null(m));
+        one.gameObject.SetActive(false);
+        one.gameObject.SetActive(true);
+        Assert.Equal(1000f, one.distances[1]);   // stretched once
         cam.position = new Vector3(0, 0, -1000);
         Host.Run(0.2f);
         Assert.Same(meshes[2], Shown(one));
@@ -205,6 +198,10 @@ public class WorldTests : TestBase
         var copies = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "Spawner(Clone)").ToArray();
         Assert.Equal(3, copies.Length);
         Assert.All(copies, c => Assert.Null(c.GetComponent<FS_AddSome>()));
+        Host.Run(2.62f - Time.time);   // the bob at its top: 20 x sin(3 x 2.62)
+        var late = Make<ugralas>();
+        Host.Run(0.1f);
+        Assert.InRange(late.transform.position.y, -2f, 2f);   // moves on from where it was enabled
     }
 
     [Fact]
@@ -377,6 +374,8 @@ public class WorldTests : TestBase
                 }
             }
             Assert.Equal(new[] { "M0 (0).png:M0", "M1 (0).png:M1", "M0 (1).png:M0", "M1 (1).png:M1", "M0 (2).png:M0", "M1 (2).png:M1" }, shots);
+            Host.SetKey(KeyCode.C, true);   // every child is captured
+            Assert.DoesNotContain("Exception", Output(Host.Frame));
         });
     }
 
