@@ -60,8 +60,6 @@ public class BeToOne : MonoBehaviour
 	public void Separate()
 	{
 		Mesh mesh = base.GetComponent<MeshFilter>().mesh;
-		Vector3[] vertices = mesh.vertices;
-		int[] triangles = mesh.triangles;
 		print(mesh.vertexCount);
 		print(mesh.uv.Length);
 		print(mesh.uv2.Length);

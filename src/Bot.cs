@@ -545,9 +545,6 @@ public class Bot : MonoBehaviour
     {
         Pool.Spawn(0, hitpoint + transform.position);
 
-        var players = IngameManager.instance.CharacterMotors;
-
-
         // Fixed pose offset for the flinch; LateUpdate eases it back out.
         spineR = Quaternion.Euler(-13.84f, 31.037f, -8.191f);
         Health -= Damage;

@@ -221,8 +221,6 @@ public class EditRampScript : MonoBehaviour
 
             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100f, lm) && hit.collider != null)
             {
-
-                GameObject thingSelected = hit.transform.gameObject;
                 for (int i = 0; i < Panels.Length; i++)
                 {
                     if (!touched.Contains(i) && Panels[i] == hit.transform)

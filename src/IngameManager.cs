@@ -394,7 +394,6 @@ public class IngameManager : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         Camera.transform.localPosition = new Vector3(0f, 0f, -4f);
         Camera.transform.localRotation = Quaternion.Euler(7.4f, 0f, 0f);
-        yield break;
     }
 
     public void PlayerCamera()
@@ -552,7 +551,6 @@ public class IngameManager : MonoBehaviour
 
     private IEnumerator JumpButtonShow()
     {
-        FindObjectOfType<Terrain>();
         while (true)
         {
             yield return new WaitForSeconds(0.5f);
@@ -965,8 +963,6 @@ public class IngameManager : MonoBehaviour
         }
         else
         {
-            // sz is overwritten on the next line, so this halving has no effect on the result.
-            sz *= .5f;
             // sz is the fraction of match time left, from 1 at the start down to 0. The branches
             // below turn it into a stepped size: hold, shrink, hold, shrink. For example, at
             // fullTime 420 and GameTime 315, sz is 0.75.

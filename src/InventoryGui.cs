@@ -67,7 +67,6 @@ public class InventoryGui : MonoBehaviour
 
     public void Press(int index)
     {
-        int weaponInt = CharacterMotor.myPlayerT.GetComponent<Inventory>().weapons[index];
         // The motor takes weapon numbers as index + 1, so slot 0 is weapon 1. Input is sent only
         // when the weapon differs from the current one.
         if (CharacterMotor.myPlayer.CurrentWeapon != index + 1)

@@ -33,8 +33,6 @@ public class ManageShadowOnTerrain : MonoBehaviour
         TerrainData data = instance.terrain.terrainData;
         TreeInstance tree = data.treeInstances[id];
 
-        GameObject prefab = data.treePrototypes[tree.prototypeIndex].prefab;
-
         meshFilter.sharedMesh = instance.TreeMeshes[tree.prototypeIndex];
         Material mat = instance.TreeMaterials[tree.prototypeIndex];
         mr.material = mat;
@@ -107,7 +105,6 @@ public class ManageShadowOnTerrain : MonoBehaviour
     private IEnumerator Wait()
     {
         yield return new WaitForSeconds(0.05f);
-        Terrain activeTerrain = Terrain.activeTerrain;
         TerrainData data = instance.terrain.terrainData;
         TreeInstance[] trees = data.treeInstances;
         for (int i = 0; i < HideTree.Count; i++)

@@ -207,7 +207,6 @@ public class MenuScript : MonoBehaviour
         // DateTime.Today stores midnight, so a day is counted from the start of the claim day.
         string calculateDailyToday = DateTime.Today.ToString("O");
         bool dailyShow = false;
-        PlayerPrefs.HasKey("StartTime");
         if (!SaveSystem.HasKey("StartTime"))
         {
             SaveSystem.SetString("StartTime", calculateDailyToday);

@@ -286,7 +286,6 @@ public class MergeMesh : MonoBehaviour
             return;
         var mf = GetComponent<MeshFilter>();
         var mesh = mf.mesh;
-        var verts = mesh.vertices;
             // mti holds each piece's triangle start and count per submesh, and mti0 holds how many
             // triangles earlier removals have already shifted it by.
             mti = MeshTrisIndex[LodIndex].i;

@@ -49,9 +49,6 @@ public class TransparencyCaptureToFile : MonoBehaviour {
                 {
                     foreach (Transform item in transform)
                     {
-
-                        var Models = clothItems.CharacterSkins[item.GetComponent<SkinManager>().characterID].skinDats;
-                        item.name = item.name;
                         item.GetComponent<SkinManager>().ShowSkin(skinID);
                     }
                     n = 0;
@@ -82,8 +79,6 @@ public class TransparencyCaptureToFile : MonoBehaviour {
         {
             foreach (Transform item in transform)
             {
-
-                var Models = clothItems.CharacterSkins[item.GetComponent<SkinManager>().characterID].skinDats;
                 item.GetComponent<SkinManager>().ShowSkin(skinID);
             }
         }

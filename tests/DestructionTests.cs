@@ -184,7 +184,7 @@ public class DestructionTests : TestBase
                 lm.SetPixel(x, z, x >= 40 && x < 60 && z >= 40 && z < 60 ? new Color(0.1f, 0.1f, 0.1f, 1f) : new Color(0.5f, 0.5f, 0.5f, 1f));
         LightmapSettings.lightmaps = new[] { new LightmapData { lightmapColor = lm } };
         var tree = new TreeInstance { color = new Color(1f, 0.5f, 0.25f, 1f) };
-        var data = new TerrainData { size = new Vector3(100, 50, 100), treeInstances = new[] { tree, tree }, treePrototypes = new[] { new TreePrototype() } };
+        var data = new TerrainData { size = new Vector3(100, 50, 100), treeInstances = new[] { tree, tree } };
         var trees = new[] { new Vector3(10, 0, 20), new Vector3(30, 0, 40) }.Select((p, i) =>
         {
             var t = In<TreeScript>(w, "Tree" + i);

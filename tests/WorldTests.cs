@@ -359,7 +359,6 @@ public class WorldTests : TestBase
             var capture = cap.GetComponent<TransparencyCaptureToFile>();
             capture.isSkinCapture = true;
             capture.skinIDLenght = 3;
-            Scenes.Set(capture, "clothItems", Resources.Load<ClothItems>("ClothItems"));
             for (int i = 0; i < 2; i++) UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MPlayer" + i), cap.transform).name = "M" + i;
             cap.SetActive(true);
             var shots = new List<string>();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Terrain, TerrainData, TreeInstance and TreePrototype (UnityEngine): plain, a flat terrain with its tree list.
+// Stand-in for Unity's Terrain, TerrainData and TreeInstance (UnityEngine): plain, a flat terrain with its tree list.
 using System;
 
 namespace UnityEngine
@@ -11,21 +11,13 @@ namespace UnityEngine
         public int prototypeIndex;
     }
 
-    [Serializable]
-    public class TreePrototype
-    {
-        public GameObject prefab;
-    }
-
     public sealed class TerrainData : Object
     {
         TreeInstance[] trees = new TreeInstance[0];
-        TreePrototype[] prototypes = new TreePrototype[0];
         public Vector3 size = new Vector3(1000f, 600f, 1000f);
 
         // Reading and writing copy the array, as in Unity.
         public TreeInstance[] treeInstances { get { return (TreeInstance[])trees.Clone(); } set { trees = (TreeInstance[])value.Clone(); } }
-        public TreePrototype[] treePrototypes { get { return (TreePrototype[])prototypes.Clone(); } set { prototypes = (TreePrototype[])value.Clone(); } }
         public int treeInstanceCount { get { return trees.Length; } }
     }
 
@@ -36,7 +28,6 @@ namespace UnityEngine
         public float treeBillboardDistance = 50f;
         public bool drawTreesAndFoliage = true;
 
-        public static Terrain activeTerrain { get { return FindObjectOfType<Terrain>(); } }
         public Vector3 GetPosition() { return transform.position; }
         // Height above the terrain's own position: the stand-in terrain is flat.
         public float SampleHeight(Vector3 worldPosition) { return 0f; }
