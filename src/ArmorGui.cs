@@ -37,7 +37,7 @@ public class ArmorGui : MonoBehaviour
 	{
 		if (HealthGui.characterHealth)
 		{
-			this.max = (float)HealthGui.characterHealth.MaxHealth;
+			this.max = HealthGui.characterHealth.MaxHealth;
 			this.armor = HealthGui.characterHealth.Health - this.max / 2f;
 			if (this.armor < 0f)
 			{

@@ -172,15 +172,15 @@ public class EndScreenGui : MonoBehaviour
 
             if (PhotonNetwork.offlineMode)
             {
-                // Integer division runs before the cast, so 5 kills give 2. A win with 5 kills
+                // Integer division rounds down, so 5 kills give 2. A win with 5 kills
                 // offline adds 2 + 5 = 7 wam and (5 + 5) * 10 = 100 wax.
-                SaveSystem.SetInt("wam", SaveSystem.GetInt("wam") + Mathf.RoundToInt((float)(kcg.count / 2)) + wintype);
+                SaveSystem.SetInt("wam", SaveSystem.GetInt("wam") + Mathf.RoundToInt(kcg.count / 2) + wintype);
                 SaveSystem.SetInt("wax", SaveSystem.GetInt("wax") + Mathf.RoundToInt((kcg.count + wintype) * 10f));
             }
             else
             {
                 // A win with 5 kills online adds 10 + 5 = 15 wam and (10 + 5) * 10 = 150 wax.
-                SaveSystem.SetInt("wam", SaveSystem.GetInt("wam") + Mathf.RoundToInt((float)(kcg.count * 2)) + wintype);
+                SaveSystem.SetInt("wam", SaveSystem.GetInt("wam") + Mathf.RoundToInt(kcg.count * 2) + wintype);
                 SaveSystem.SetInt("wax", SaveSystem.GetInt("wax") + Mathf.RoundToInt((kcg.count * 2 + wintype) * 10f));
             }
         }

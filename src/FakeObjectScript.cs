@@ -139,7 +139,7 @@ public class FakeObjectScript : MonoBehaviour
     /// </summary>
     bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation)
     {
-        int hitcount = Physics.OverlapBoxNonAlloc(center, halfExtents, hitColliders, orientation, (int)lm);
+        int hitcount = Physics.OverlapBoxNonAlloc(center, halfExtents, hitColliders, orientation, lm);
         for (int i = 0; i < hitcount; i++)
         {
             root = hitColliders[i].transform.root;
@@ -186,6 +186,6 @@ public class FakeObjectScript : MonoBehaviour
     public bool CheckBlockPoint()
     {
         // Uses BlockPoint's local scale but this object's rotation.
-        return Physics.OverlapBoxNonAlloc(BlockPoint.position, BlockPoint.localScale / 2f, hitBlockPoints, transform.rotation, (int)blocklm) > 0;
+        return Physics.OverlapBoxNonAlloc(BlockPoint.position, BlockPoint.localScale / 2f, hitBlockPoints, transform.rotation, blocklm) > 0;
     }
 }

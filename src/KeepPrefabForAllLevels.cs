@@ -8,7 +8,7 @@ public class KeepPrefabForAllLevels : MonoBehaviour
         // clone is renamed to match.
         if (GameObject.Find("SecureKeysManager") == null)
         {
-            Transform sk = Instantiate(SecureKeysManager, Vector3.zero, Quaternion.identity) as Transform;
+            Transform sk = Instantiate(SecureKeysManager, Vector3.zero, Quaternion.identity);
             sk.name = "SecureKeysManager";
             DontDestroyOnLoad(sk.gameObject);
         }

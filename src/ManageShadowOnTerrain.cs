@@ -135,8 +135,8 @@ public class ManageShadowOnTerrain : MonoBehaviour
             Graphics.CopyTexture(_2d2, texture);
         }
         // Lightmap pixels per world unit; e.g. a 1024 px map on a 512-unit terrain gives 2.
-        float width = (float)texture.width / terrain.terrainData.size.x;
-        float height = (float)texture.height / terrain.terrainData.size.z;
+        float width = texture.width / terrain.terrainData.size.x;
+        float height = texture.height / terrain.terrainData.size.z;
         Vector3 tpos = terrain.GetPosition();
         float div = terrain.terrainData.size.x / terrain.terrainData.size.z;
         for (int i = 0; i < PolyChecks.Count; i++)

@@ -30,12 +30,12 @@ public class MenuItemG : MonoBehaviour
         }
         if (!Exist)
         {
-            (ItemImage).color = notExistColor;
+            ItemImage.color = notExistColor;
         }
         Item item = weaponItems.Items[id];
-        (itembg).sprite = weaponItems.GetItemBG(id);
+        itembg.sprite = weaponItems.GetItemBG(id);
         itemsprite.gameObject.SetActive(true);
-        (itemsprite).sprite = weaponItems.GetItemSprite(id);
+        itemsprite.sprite = weaponItems.GetItemSprite(id);
         ButtonText.text = item.replacedName;
         if (SelectItem)
         {

@@ -479,7 +479,7 @@ public class MenuScript : MonoBehaviour
         }
         CurrentCharacter.SetActive(false);
         ItemShowPos.gameObject.SetActive(true);
-        LodScript lod = (Instantiate(pref, ItemShowPos.GetChild(index)).GetComponentInChildren<LodScript>());
+        LodScript lod = Instantiate(pref, ItemShowPos.GetChild(index)).GetComponentInChildren<LodScript>();
         if (lod)
         {
             // LOD switching is turned off and the highest-detail mesh is forced, since the preview

@@ -116,7 +116,7 @@ public class MiniMapScript : MonoBehaviour
         {
             fullMap = true;
             IngameManager.instance.Camera.IsCrosshairEnabled = false;
-            rtPos = (Vector3)rt.anchoredPosition;
+            rtPos = rt.anchoredPosition;
             FullMapOff.transform.SetAsLastSibling();
             FullMapOff.SetActive(true);
             MapMask = Map.parent;
@@ -146,7 +146,7 @@ public class MiniMapScript : MonoBehaviour
         else
         {
             IngameManager.instance.Camera.IsCrosshairEnabled = true;
-            rt.anchoredPosition = (Vector2)rtPos;
+            rt.anchoredPosition = rtPos;
             Arrow.localScale = new Vector3(1f, 1f, 1f);
             // 118 must match the minimap's size in the scene; mapX and mapY were measured in Awake
             // and are not measured again.
