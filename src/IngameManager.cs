@@ -584,14 +584,14 @@ public class IngameManager : MonoBehaviour
             }
 
             NavMeshHit hit;
-            if (NavMesh.SamplePosition(randomPoint, out hit, 200f, -1))
+            if (NavMesh.SamplePosition(randomPoint, out hit, 200f, NavMesh.AllAreas))
             {
                 if (hit.position.y <= -5f)
                 {
                     continue;
                 }
 
-                if (NavMesh.CalculatePath(hit.position, SpawnHelper.position, -1, path) && path.status == NavMeshPathStatus.PathComplete)
+                if (NavMesh.CalculatePath(hit.position, SpawnHelper.position, NavMesh.AllAreas, path) && path.status == NavMeshPathStatus.PathComplete)
                 {
                     result = hit.position;
                     return true;
@@ -1122,9 +1122,9 @@ public class IngameManager : MonoBehaviour
             }
 
             NavMeshHit hit;
-            if (!NavMesh.SamplePosition(weaponPos, out hit, 200f, -1) ||
+            if (!NavMesh.SamplePosition(weaponPos, out hit, 200f, NavMesh.AllAreas) ||
                 !(hit.position.y > -5f) ||
-                !NavMesh.CalculatePath(hit.position, SpawnHelper.position, -1, path) ||
+                !NavMesh.CalculatePath(hit.position, SpawnHelper.position, NavMesh.AllAreas, path) ||
                 path.status != NavMeshPathStatus.PathComplete)
                 continue;
             break;

@@ -246,8 +246,7 @@ public class MenuScript : MonoBehaviour
         }
 
         instatiate = this;
-        // -1 is Unity's SleepTimeout.NeverSleep.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         ControlFreak2.CFCursor.lockState = CursorLockMode.None;
         ControlFreak2.CFCursor.visible = true;
         if (OnFirst == true)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's device info (UnityEngine): Screen (1920x1080 by default) and SystemInfo (memory size set by the host part).
+// Stand-in for Unity's device info (UnityEngine): Screen (1920x1080 by default), SleepTimeout and SystemInfo (memory size set by the host part).
 namespace UnityEngine
 {
     public struct Resolution
@@ -16,6 +16,11 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = -2;
         public static Resolution currentResolution => new Resolution { width = width, height = height };
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
     }
 
     public static class SystemInfo
