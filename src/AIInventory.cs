@@ -43,18 +43,18 @@ public class AIInventory : MonoBehaviour
 			// Falls back to the right-hand bone, which needs a humanoid Animator on this object.
 			this.WeaponPlaceTransform = base.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightHand);
 		}
-		GameObject item2 = UnityEngine.Object.Instantiate<GameObject>(item.prefab, this.WeaponPlaceTransform);
-		Gun component = item2.GetComponent<Gun>();
-		if (component)
+		GameObject weapon = UnityEngine.Object.Instantiate<GameObject>(item.prefab, this.WeaponPlaceTransform);
+		Gun gun = weapon.GetComponent<Gun>();
+		if (gun)
 		{
-			component.weaponID = id;
+			gun.weaponID = id;
 		}
-		item2.name = item.name;
+		weapon.name = item.name;
 		if (weapons[index].Item)
 		{
 			UnityEngine.Object.Destroy(weapons[index].Item);
 		}
-		weapons[index].Item = item2;
+		weapons[index].Item = weapon;
 		weapons[index].Type = item.type;
 		this.characterMotor.Weapons = weapons;
 		this.characterMotor.InputWeapon(index + 1);

@@ -13,20 +13,20 @@ public class AddLightMap : MonoBehaviour
 	/// </summary>
 	public void Start()
 	{
-		SkinnedMeshRenderer component = base.GetComponent<SkinnedMeshRenderer>();
-		if (component)
+		SkinnedMeshRenderer skinnedMeshRenderer = base.GetComponent<SkinnedMeshRenderer>();
+		if (skinnedMeshRenderer)
 		{
 			lightmapData = new LightmapData();
 			lightmapData.lightmapColor = texture;
 			LightmapData[] lightmaps = LightmapSettings.lightmaps;
-			LightmapData[] array = new LightmapData[lightmaps.Length + 1];
+			LightmapData[] combined = new LightmapData[lightmaps.Length + 1];
 			for (int i = 0; i < lightmaps.Length; i++)
 			{
-				array[i] = lightmaps[i];
+				combined[i] = lightmaps[i];
 			}
-			array[lightmaps.Length] = lightmapData;
-			LightmapSettings.lightmaps = array;
-			component.lightmapIndex = lightmaps.Length;
+			combined[lightmaps.Length] = lightmapData;
+			LightmapSettings.lightmaps = combined;
+			skinnedMeshRenderer.lightmapIndex = lightmaps.Length;
 		}
 	}
 }

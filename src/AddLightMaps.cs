@@ -16,17 +16,17 @@ public class AddLightMaps : MonoBehaviour
 	{
 		LightmapData[] lightmaps = LightmapSettings.lightmaps;
 		AddLightMaps.originalLenght = lightmaps.Length;
-		LightmapData[] array = new LightmapData[lightmaps.Length + this.textures.Length];
+		LightmapData[] combined = new LightmapData[lightmaps.Length + this.textures.Length];
 		for (int i = 0; i < lightmaps.Length; i++)
 		{
-			array[i] = lightmaps[i];
+			combined[i] = lightmaps[i];
 		}
 		for (int j = 0; j < this.textures.Length; j++)
 		{
 			LightmapData lightmapData = new LightmapData();
 			lightmapData.lightmapColor = this.textures[j];
-			array[lightmaps.Length + j] = lightmapData;
+			combined[lightmaps.Length + j] = lightmapData;
 		}
-		LightmapSettings.lightmaps = array;
+		LightmapSettings.lightmaps = combined;
 	}
 }

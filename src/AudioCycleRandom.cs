@@ -8,7 +8,7 @@ public class AudioCycleRandom : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		AudioSource component = base.GetComponent<AudioSource>();
-		component.time = UnityEngine.Random.Range(0f, component.clip.length * 0.7f);
+		AudioSource audioSource = base.GetComponent<AudioSource>();
+		audioSource.time = UnityEngine.Random.Range(0f, audioSource.clip.length * 0.7f);
 	}
 }

@@ -19,19 +19,19 @@ public class BeToOne : MonoBehaviour
 	/// </summary>
 	public void StartReplace()
 	{
-		MeshFilter[] componentsInChildren = base.gameObject.GetComponentsInChildren<MeshFilter>();
-		Dictionary<string, Mesh> dictionary = new Dictionary<string, Mesh>();
+		MeshFilter[] meshFilters = base.gameObject.GetComponentsInChildren<MeshFilter>();
+		Dictionary<string, Mesh> meshes = new Dictionary<string, Mesh>();
 		for (int i = 0; i < this.models.Length; i++)
 		{
-			dictionary.Add(this.models[i].name, this.models[i].GetComponentInChildren<MeshFilter>().sharedMesh);
+			meshes.Add(this.models[i].name, this.models[i].GetComponentInChildren<MeshFilter>().sharedMesh);
 		}
-		foreach (KeyValuePair<string, Mesh> keyValuePair in dictionary)
+		foreach (KeyValuePair<string, Mesh> pair in meshes)
 		{
-			for (int j = 0; j < componentsInChildren.Length; j++)
+			for (int j = 0; j < meshFilters.Length; j++)
 			{
-				if (componentsInChildren[j].name.IndexOf(keyValuePair.Key) == 0)
+				if (meshFilters[j].name.IndexOf(pair.Key) == 0)
 				{
-					componentsInChildren[j].sharedMesh = keyValuePair.Value;
+					meshFilters[j].sharedMesh = pair.Value;
 				}
 			}
 		}

@@ -24,8 +24,8 @@ public class EditRampScript : MonoBehaviour
     GameObject FakeObj;
     enum Types { Plane, Ramp, Wall, Roof };
     Material nowMaterial;
-    bool[] vbools;
-    bool vb;
+    bool[] variationStates;
+    bool matches;
     public int rotationID;
     List<int> touched = new List<int>();
     bool onTouch;
@@ -74,19 +74,19 @@ public class EditRampScript : MonoBehaviour
         states = new bool[variations[_id].states.Length];
         System.Array.Copy(variations[_id].states, states, states.Length);
 
-        bool[] sts = new bool[states.Length];
+        bool[] snapshot = new bool[states.Length];
 
-        // Applies the Rotate permutation once per quarter turn. Each pass reads from the snapshot
-        // sts, so values written earlier in the pass do not feed later indices.
+        // Applies the Rotate permutation once per quarter turn. Each pass reads from the snapshot,
+        // so values written earlier in the pass do not feed later indices.
         for (int x = 0; x < _rotationID; x++)
         {
             for (int i = 0; i < states.Length; i++)
             {
-                sts[i] = states[i];
+                snapshot[i] = states[i];
             }
             for (int i = 0; i < states.Length; i++)
             {
-                states[i] = sts[Rotate[i]];
+                states[i] = snapshot[Rotate[i]];
             }
         }
 
@@ -112,17 +112,17 @@ public class EditRampScript : MonoBehaviour
         {
             for (int i = 0; i < variations.Length; i++)
             {
-                vb = true;
-                vbools = variations[i].states;
-                for (int a = 0; a < vbools.Length; a++)
+                matches = true;
+                variationStates = variations[i].states;
+                for (int a = 0; a < variationStates.Length; a++)
                 {
-                    if (vbools[a] != nowStates[a])
+                    if (variationStates[a] != nowStates[a])
                     {
-                        vb = false;
+                        matches = false;
                         break;
                     }
                 }
-                if (vb)
+                if (matches)
                 {
                     rotationID = (4 - x) % 4;
                     isOk = true;

@@ -26,18 +26,18 @@ public class InventoryGui : MonoBehaviour
     private void SetItem(int id, int index)
     {
         Transform slot = transform.GetChild(index);
-        var Sprite = slot.GetChild(0);
+        var icon = slot.GetChild(0);
         // An id of -1 marks an empty slot: it gets the first background and the icon is hidden.
         if (id == -1)
         {
             slot.GetComponent<Image>().sprite = IngameScript.weaponItems.ItemBgs[0];
-            Sprite.gameObject.SetActive(false);
+            icon.gameObject.SetActive(false);
         }
         else
         {
             Item item = IngameScript.weaponItems.Items[id];
             slot.GetComponent<Image>().sprite = IngameScript.weaponItems.GetItemBG(id);
-            Sprite.gameObject.SetActive(true);
+            icon.gameObject.SetActive(true);
             // Item 73 picks its icon from the "ChainS" count: below 5 gives HandHeld_0, 5 to 9
             // gives HandHeld_1, and 10 or more gives HandHeld_2.
             if (id == 73)
@@ -56,11 +56,11 @@ public class InventoryGui : MonoBehaviour
                 {
                     spriteslot = IngameScript.weaponItems.GetItemSpritebyName("HandHeld_2");
                 }
-                Sprite.GetComponent<Image>().sprite = spriteslot;
+                icon.GetComponent<Image>().sprite = spriteslot;
             }
             else
             {
-                Sprite.GetComponent<Image>().sprite = IngameScript.weaponItems.GetItemSprite(id);
+                icon.GetComponent<Image>().sprite = IngameScript.weaponItems.GetItemSprite(id);
             }
         }
     }

@@ -62,18 +62,18 @@ public class LevelSaveSystem : MonoBehaviour
                 BuildRots[i] = lastI;
             }
 
-            var aa = FindObjectsOfType<MergeMesh>();
+            var mergeMeshes = FindObjectsOfType<MergeMesh>();
             var houses = new System.Collections.Generic.List<House>();
-            for (var i = 0; i < aa.Length; i++)
+            for (var i = 0; i < mergeMeshes.Length; i++)
             {
                 // Only houses with destroyed parts are saved, keyed by transform name, so names
                 // must be unique for Load to match them.
-                if (aa[i].Destroyed.Count > 0)
+                if (mergeMeshes[i].Destroyed.Count > 0)
                     houses.Add(new House()
                     {
-                        n = aa[i].transform.name,
-                        d = aa[i].Destroyed.ToArray(),
-                        c = aa[i].DelayDestroy.ToArray()
+                        n = mergeMeshes[i].transform.name,
+                        d = mergeMeshes[i].Destroyed.ToArray(),
+                        c = mergeMeshes[i].DelayDestroy.ToArray()
                     });
             }
             // Vehicle positions and angles are stored in thousandths, rounded: 12.3456 becomes
@@ -122,16 +122,16 @@ public class LevelSaveSystem : MonoBehaviour
                     Quaternion.Euler(0, 90 * sc.buildRotations[i], 0)
                     );
             }
-            var aa = FindObjectsOfType<MergeMesh>();
+            var mergeMeshes = FindObjectsOfType<MergeMesh>();
             foreach (House h in sc.houses)
             {
-                for (var i = 0; i < aa.Length; i++)
+                for (var i = 0; i < mergeMeshes.Length; i++)
                 {
                     // The first house with a matching name gets the saved state; a saved house
                     // with no match is skipped.
-                    if (aa[i].transform.name == h.n)
+                    if (mergeMeshes[i].transform.name == h.n)
                     {
-                        aa[i].Load(h.c, h.d);
+                        mergeMeshes[i].Load(h.c, h.d);
                         break;
                     }
                 }

@@ -61,19 +61,19 @@ public class LodScript : MonoBehaviour
         Material[] last = new Material[baseM.Length];
         for (int i = 0; i < baseM.Length; i++)
         {
-            Material _m;
+            Material copy;
             // The cache is static, so all instances sharing a source material also share one cheap
             // copy instead of instantiating one each.
-            if (materialD.TryGetValue(baseM[i], out _m))
+            if (materialD.TryGetValue(baseM[i], out copy))
             {
-                last[i] = _m;
+                last[i] = copy;
                 continue;
             }
 
-            _m = Instantiate(baseM[i]);
-            _m.shader = Shader.Find("Mobile/Diffuse");
-            materialD.Add(baseM[i], _m);
-            last[i] = _m;
+            copy = Instantiate(baseM[i]);
+            copy.shader = Shader.Find("Mobile/Diffuse");
+            materialD.Add(baseM[i], copy);
+            last[i] = copy;
 
         }
         materials.Add(last);

@@ -36,11 +36,11 @@ public class ManageShadowOnTerrain : MonoBehaviour
         meshFilter.sharedMesh = instance.TreeMeshes[tree.prototypeIndex];
         Material mat = instance.TreeMaterials[tree.prototypeIndex];
         mr.material = mat;
-        Color dd = tree.color;
-        dd.r *= 0.9f;
-        dd.g *= 0.9f;
-        dd.b *= 0.9f;
-        mr.material.color = dd;
+        Color color = tree.color;
+        color.r *= 0.9f;
+        color.g *= 0.9f;
+        color.b *= 0.9f;
+        mr.material.color = color;
     }
 
     private void Awake()
@@ -64,22 +64,22 @@ public class ManageShadowOnTerrain : MonoBehaviour
     {
         // Even-odd ray test on the XZ plane; y is ignored and points exactly on an edge may go
         // either way.
-        int num = poly.Length;
-        bool flag = false;
+        int count = poly.Length;
+        bool inside = false;
         int i = 0;
-        int num2 = num - 1;
-        while (i < num)
+        int j = count - 1;
+        while (i < count)
         {
-            if (poly[i].z > z != poly[num2].z > z)
+            if (poly[i].z > z != poly[j].z > z)
             {
-                if (x < (poly[num2].x - poly[i].x) * (z - poly[i].z) / (poly[num2].z - poly[i].z) + poly[i].x)
+                if (x < (poly[j].x - poly[i].x) * (z - poly[i].z) / (poly[j].z - poly[i].z) + poly[i].x)
                 {
-                    flag = !flag;
+                    inside = !inside;
                 }
             }
-            num2 = i++;
+            j = i++;
         }
-        return flag;
+        return inside;
     }
 
 
@@ -130,9 +130,9 @@ public class ManageShadowOnTerrain : MonoBehaviour
         LightmapData[] litDatas = LightmapSettings.lightmaps;
         if (!texture)
         {
-            Texture2D _2d2 = litDatas[instance.terrain.lightmapIndex].lightmapColor;
-            texture = new Texture2D(_2d2.width, _2d2.height, _2d2.format, false);
-            Graphics.CopyTexture(_2d2, texture);
+            Texture2D lightmap = litDatas[instance.terrain.lightmapIndex].lightmapColor;
+            texture = new Texture2D(lightmap.width, lightmap.height, lightmap.format, false);
+            Graphics.CopyTexture(lightmap, texture);
         }
         // Lightmap pixels per world unit; e.g. a 1024 px map on a 512-unit terrain gives 2.
         float width = texture.width / terrain.terrainData.size.x;
@@ -142,38 +142,37 @@ public class ManageShadowOnTerrain : MonoBehaviour
         for (int i = 0; i < PolyChecks.Count; i++)
         {
             Vector3[] poly = PolyChecks[i];
-            float first = poly[0].x;
-            float __polyMaxX = first;
-            float next = poly[0].z;
-            float __polyMaxZ = next;
+            float minX = poly[0].x;
+            float maxX = minX;
+            float minZ = poly[0].z;
+            float maxZ = minZ;
             // The pixel at the first vertex is used as the fill color for the whole polygon.
-            Color c = texture.GetPixel(Mathf.RoundToInt((first - tpos.x) * div * width), Mathf.RoundToInt((next - tpos.z) * height));
-            for (int i2 = 1; i2 < poly.Length; i2++)
+            Color c = texture.GetPixel(Mathf.RoundToInt((minX - tpos.x) * div * width), Mathf.RoundToInt((minZ - tpos.z) * height));
+            for (int j = 1; j < poly.Length; j++)
             {
-                float nextf = poly[i2].x;
-                if (first > nextf)
-                    first = nextf;
-                if (__polyMaxX < nextf)
-                    __polyMaxX = nextf;
-                nextf = poly[i2].z;
-                if (next > nextf)
-                    next = nextf;
-                if (__polyMaxZ < nextf)
-                    __polyMaxZ = nextf;
+                float value = poly[j].x;
+                if (minX > value)
+                    minX = value;
+                if (maxX < value)
+                    maxX = value;
+                value = poly[j].z;
+                if (minZ > value)
+                    minZ = value;
+                if (maxZ < value)
+                    maxZ = value;
             }
-            __polyMaxX = Mathf.RoundToInt((__polyMaxX - tpos.x) * width);
-            __polyMaxZ = Mathf.RoundToInt((__polyMaxZ - tpos.z) * height);
+            maxX = Mathf.RoundToInt((maxX - tpos.x) * width);
+            maxZ = Mathf.RoundToInt((maxZ - tpos.z) * height);
 
-            float dd;
-            for (int z = Mathf.RoundToInt((next - tpos.z) * height); z < __polyMaxZ; z++)
+            for (int z = Mathf.RoundToInt((minZ - tpos.z) * height); z < maxZ; z++)
             {
-                for (int x = Mathf.RoundToInt((first - tpos.x) * width); x < __polyMaxX; x++)
+                for (int x = Mathf.RoundToInt((minX - tpos.x) * width); x < maxX; x++)
                 {
                     if (Pnpoly(ref poly, x / width + tpos.x, z / height + tpos.z))
                     {
                         // The x scaling by div only differs from 1 on non-square terrains.
-                        dd = Mathf.RoundToInt(x * div);
-                        texture.SetPixel((int)dd, z, c);
+                        int pixelX = Mathf.RoundToInt(x * div);
+                        texture.SetPixel(pixelX, z, c);
                     }
                 }
             }
@@ -215,11 +214,11 @@ public class ManageShadowOnTerrain : MonoBehaviour
         Vector3 size = terrain.terrainData.size;
         for (int i = 0; i < data.treeInstanceCount; i++)
         {
-            for (int next = 0; next < repairTrees.Length; next++)
+            for (int j = 0; j < repairTrees.Length; j++)
             {
-                if (repairTrees[next].id == i)
+                if (repairTrees[j].id == i)
                 {
-                    Vector3 pos = repairTrees[next].transform.position;
+                    Vector3 pos = repairTrees[j].transform.position;
                     pos -= terrain.GetPosition();
                     pos.x /= size.x;
                     pos.y /= size.y;

@@ -50,19 +50,19 @@ public class MergeMesh : MonoBehaviour
         {
             for (int j = 0; j < MeshNames.Length; j++)
             {
-                var joss = false;
-                var nam = MeshNames[j];
+                var isNoDestroy = false;
+                var meshName = MeshNames[j];
                 for (int i = 0; i < noDestroy.Length; i++)
                 {
-                    if (noDestroy[i] == nam)
+                    if (noDestroy[i] == meshName)
                     {
-                        joss = true;
+                        isNoDestroy = true;
                         break;
                     }
                 }
                 // Pieces listed in noDestroy get a -1 entry in their connection lists, which
                 // FindRoot treats as ground, so anything linked to them always stays anchored.
-                if (joss)
+                if (isNoDestroy)
                 {
                     var m = connections[j];
                     var id = m.mid;
@@ -81,7 +81,6 @@ public class MergeMesh : MonoBehaviour
                     ids2[m.id.Length] = -1;
                     m.mid = ids;
                     m.id = ids2;
-                    connections[j] = m;
                     // The extra -1 link counts as one more connection, so the count matches the
                     // longer arrays.
                     MeshConnectCount[j]++;
@@ -207,24 +206,16 @@ public class MergeMesh : MonoBehaviour
                     {
                         if (isAsync)
                         {
-                            var ivs = MeshTrisM[LodIndex];
+                            var subMeshShifts = MeshTrisM[LodIndex].i;
 
-                            var ivs2 = ivs.i;
-
-                            for (int i0 = 0; i0 < ivs2.Length; i0++)
+                            for (int i0 = 0; i0 < subMeshShifts.Length; i0++)
                             {
-                                var verts2 = ivs2[i0];
-                                var v = verts2.i;
-                                for (int i1 = 0; i1 < v.Length; i1++)
+                                var shifts = subMeshShifts[i0].i;
+                                for (int i1 = 0; i1 < shifts.Length; i1++)
                                 {
-                                    v[i1] = 0;
+                                    shifts[i1] = 0;
                                 }
-                                verts2.i = v;
-                                ivs2[i0] = verts2;
                             }
-
-                            ivs.i = ivs2;
-                            MeshTrisM[LodIndex] = ivs;
                         }
                         // Passing -1 reapplies every recorded destruction to the current mesh
                         // instead of hiding a single piece.
@@ -474,11 +465,11 @@ public class MergeMesh : MonoBehaviour
                 // Visited keys are mesh index * 1000 + piece index, which assumes fewer than 1000
                 // pieces per mesh.
                 rootb.Add(mid[i] * 1000 + id[i]);
-                var asda = --m.MeshConnectCount[id[i]];
+                var linksLeft = --m.MeshConnectCount[id[i]];
 
                 // A neighbour falls when it has no links left, or when it still has links but none
                 // lead back to an anchor.
-                if (asda == 0 || (!m.FindRoot(id[i]) && asda > 0))
+                if (linksLeft == 0 || (!m.FindRoot(id[i]) && linksLeft > 0))
                 {
                     m.HideObject(id[i], default(PhotonMessageInfo));
                 }
@@ -540,7 +531,6 @@ public class MergeMesh : MonoBehaviour
         if (Index != -1)
             photonView.RPC("HideObject", PhotonTargets.All, new object[] { Index });
     }
-    #region asd
     public int Damage(float amount, GameObject g, bool isMyPlayer)
     {
         int Index = -1;
@@ -589,7 +579,6 @@ public class MergeMesh : MonoBehaviour
         }
         return Index;
     }
-    #endregion
     private MeshFilter meshFilter;
     private PhotonView photonView;
     [SerializeField]
