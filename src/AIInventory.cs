@@ -15,7 +15,7 @@ public class AIInventory : MonoBehaviour
 
 	private void Start()
 	{
-		this.characterMotor = base.GetComponent<CharacterMotor>();
+		this.characterMotor = GetComponent<CharacterMotor>();
 		if (this.RandomWeapon)
 		{
 			// Rerolls until it finds an item that has a prefab and is not a chainsaw. This never
@@ -41,9 +41,9 @@ public class AIInventory : MonoBehaviour
 		if (this.WeaponPlaceTransform == null)
 		{
 			// Falls back to the right-hand bone, which needs a humanoid Animator on this object.
-			this.WeaponPlaceTransform = base.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightHand);
+			this.WeaponPlaceTransform = GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightHand);
 		}
-		GameObject weapon = UnityEngine.Object.Instantiate<GameObject>(item.prefab, this.WeaponPlaceTransform);
+		GameObject weapon = Instantiate(item.prefab, this.WeaponPlaceTransform);
 		Gun gun = weapon.GetComponent<Gun>();
 		if (gun)
 		{
@@ -52,7 +52,7 @@ public class AIInventory : MonoBehaviour
 		weapon.name = item.name;
 		if (weapons[index].Item)
 		{
-			UnityEngine.Object.Destroy(weapons[index].Item);
+			Destroy(weapons[index].Item);
 		}
 		weapons[index].Item = weapon;
 		weapons[index].Type = item.type;

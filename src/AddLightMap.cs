@@ -13,7 +13,7 @@ public class AddLightMap : MonoBehaviour
 	/// </summary>
 	public void Start()
 	{
-		SkinnedMeshRenderer skinnedMeshRenderer = base.GetComponent<SkinnedMeshRenderer>();
+		SkinnedMeshRenderer skinnedMeshRenderer = GetComponent<SkinnedMeshRenderer>();
 		if (skinnedMeshRenderer)
 		{
 			lightmapData = new LightmapData();

@@ -39,6 +39,6 @@ public class AddmoneyAnim : MonoBehaviour
 		{
 			MoneyPanelScript.instance.RefreshMoneyText();
 		}
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 }

@@ -17,9 +17,9 @@ public class AiSkinManager : MonoBehaviour
 		// Only direct children are searched; the first one with a SkinnedMeshRenderer is used.
 		if (this.renderer == null)
 		{
-			for (int i = 0; i < base.transform.childCount; i++)
+			for (int i = 0; i < transform.childCount; i++)
 			{
-				this.renderer = base.transform.GetChild(i).GetComponent<SkinnedMeshRenderer>();
+				this.renderer = transform.GetChild(i).GetComponent<SkinnedMeshRenderer>();
 				if (this.renderer)
 				{
 					break;

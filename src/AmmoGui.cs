@@ -36,7 +36,7 @@ public class AmmoGui : MonoBehaviour
 	private void Awake()
 	{
 		AmmoGui.instance = this;
-		this.image = base.GetComponent<Image>();
+		this.image = GetComponent<Image>();
 		AmmoGui.Hide();
 	}
 
@@ -46,7 +46,7 @@ public class AmmoGui : MonoBehaviour
 
 	private void OnEnable()
 	{
-		base.StartCoroutine(this.Check());
+		StartCoroutine(this.Check());
 	}
 
 	private void OnDisable()

@@ -23,6 +23,6 @@ public class AnimDestroyer : MonoBehaviour
 				MoneyPanelScript.instance.RefreshXPText();
 			}
 		}
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 }

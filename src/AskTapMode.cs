@@ -10,6 +10,6 @@ public class AskTapMode : MonoBehaviour
 	public void SetTapMode(bool _tapMode)
 	{
 		InputSettings.instantiate.SetTapMode(_tapMode);
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 }

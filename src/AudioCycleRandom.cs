@@ -8,7 +8,7 @@ public class AudioCycleRandom : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		AudioSource audioSource = base.GetComponent<AudioSource>();
+		AudioSource audioSource = GetComponent<AudioSource>();
 		audioSource.time = UnityEngine.Random.Range(0f, audioSource.clip.length * 0.7f);
 	}
 }

@@ -10,7 +10,7 @@ public class Bakemesh : MonoBehaviour
 	private void Start()
 	{
 		Mesh mesh = new Mesh();
-		base.GetComponentInChildren<SkinnedMeshRenderer>().BakeMesh(mesh);
+		GetComponentInChildren<SkinnedMeshRenderer>().BakeMesh(mesh);
 		this.Targetmesh.sharedMesh = mesh;
 	}
 

@@ -19,7 +19,7 @@ public class BeToOne : MonoBehaviour
 	/// </summary>
 	public void StartReplace()
 	{
-		MeshFilter[] meshFilters = base.gameObject.GetComponentsInChildren<MeshFilter>();
+		MeshFilter[] meshFilters = gameObject.GetComponentsInChildren<MeshFilter>();
 		Dictionary<string, Mesh> meshes = new Dictionary<string, Mesh>();
 		for (int i = 0; i < this.models.Length; i++)
 		{
@@ -42,7 +42,7 @@ public class BeToOne : MonoBehaviour
 	/// </summary>
 	public void GetMeshDats()
 	{
-		Mesh sharedMesh = base.GetComponent<MeshFilter>().sharedMesh;
+		Mesh sharedMesh = GetComponent<MeshFilter>().sharedMesh;
 		print(sharedMesh.vertexCount);
 		print(sharedMesh.uv.Length);
 		print(sharedMesh.uv2.Length);
@@ -59,13 +59,13 @@ public class BeToOne : MonoBehaviour
 	/// </summary>
 	public void Separate()
 	{
-		Mesh mesh = base.GetComponent<MeshFilter>().mesh;
+		Mesh mesh = GetComponent<MeshFilter>().mesh;
 		print(mesh.vertexCount);
 		print(mesh.uv.Length);
 		print(mesh.uv2.Length);
 		print(mesh.uv3.Length);
 		print(mesh.triangles.Length);
 		print(mesh.normals.Length);
-		base.GetComponent<MeshFilter>().mesh = mesh;
+		GetComponent<MeshFilter>().mesh = mesh;
 	}
 }
