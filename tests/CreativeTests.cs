@@ -28,7 +28,7 @@ public class CreativeTests : TestBase
         return g;
     }
 
-    // ---- J29: the piece editor, twelve panels in a row in front of the match camera (at 250, 60, 200, looking +z) ----
+    // ---- the piece editor, twelve panels in a row in front of the match camera (at 250, 60, 200, looking +z) ----
     static readonly Material Blue = new Material((Shader)null), Gray = new Material((Shader)null), Clear = new Material((Shader)null);
 
     // The editor as the builder opens it on shape id turned rotation times, after its first frame.
@@ -81,7 +81,7 @@ public class CreativeTests : TestBase
     static GameObject Preview(EditRampScript e) => Get<GameObject>(e, "FakeObj");
 
     [Fact]
-    public void J29_DrawingOverPanelsReshapesThePiece()
+    public void DrawingOverPanelsReshapesThePiece()
     {
         var e = Editor(1, 1); // the ramp turned a quarter
         Assert.Equal(new[] { 0, 1, 2, 3 }, On(e));
@@ -109,7 +109,7 @@ public class CreativeTests : TestBase
     }
 
     [Fact]
-    public void J29_UnmatchedShapesArePutBackAndTheBuildTickIsLeftAlone()
+    public void UnmatchedShapesArePutBackAndTheBuildTickIsLeftAlone()
     {
         var e = Editor(1, 1);
         GuiManager.instance.BuildTick.position = OnScreen(0);
@@ -136,7 +136,7 @@ public class CreativeTests : TestBase
     }
 
     [Fact]
-    public void J29_AReplacerPressFillsBothSidesAndCompletesATurnedShape()
+    public void AReplacerPressFillsBothSidesAndCompletesATurnedShape()
     {
         var e = Editor(3, 2);
         Assert.Equal(new[] { 0, 3, 4, 6, 9, 11 }, On(e));
@@ -151,7 +151,7 @@ public class CreativeTests : TestBase
         Assert.Equal("Wall(Clone)", Preview(e).name);
     }
 
-    // ---- J30: a placement preview away from everything, on layer 9; its block point checks layer 10 ----
+    // ---- a placement preview away from everything, on layer 9; its block point checks layer 10 ----
     static FakeObjectScript MakePreview()
     {
         Scenes.Register();
@@ -174,7 +174,7 @@ public class CreativeTests : TestBase
     static GameObject Box(Vector3 pos, int layer) => Child("Box", null, pos, layer, typeof(BoxCollider));
 
     [Fact]
-    public void J30_PreviewTurnsShowsAndProbesItsPlace()
+    public void PreviewTurnsShowsAndProbesItsPlace()
     {
         var f = MakePreview();
         var mesh = GameObject.Find("FakeWall/Model").GetComponent<MeshRenderer>();
@@ -209,7 +209,7 @@ public class CreativeTests : TestBase
     }
 
     [Fact]
-    public void J30_TerrainConnectsOnlyBelowACheckPoint()
+    public void TerrainConnectsOnlyBelowACheckPoint()
     {
         var f = MakePreview();
         var ground = Box(new Vector3(100f, 0f, 100f), 9);
@@ -222,7 +222,7 @@ public class CreativeTests : TestBase
         Assert.True(f.CheckConnect()); // a wall there still counts
     }
 
-    // ---- J31: the match scene with a house of two pieces (the Roof hangs on the Wall), its DestroyHelper and effect Pool ----
+    // ---- the match scene with a house of two pieces (the Roof hangs on the Wall), its DestroyHelper and effect Pool ----
     static void RegisterTown()
     {
         Host.RegisterScene("Western", () =>
@@ -248,7 +248,7 @@ public class CreativeTests : TestBase
     static LevelSaveSystem.SaveClass Saved(int map) => JsonUtility.FromJson<LevelSaveSystem.SaveClass>(PlayerPrefs.GetString("SaveLevel" + map));
 
     [Fact]
-    public void J31_CreativeLevelIsSavedOnPauseAndRebuiltOnTheNextStart()
+    public void CreativeLevelIsSavedOnPauseAndRebuiltOnTheNextStart()
     {
         RegisterTown();
         PlayerPrefs.SetInt("CurrentMap", 2);
@@ -287,7 +287,7 @@ public class CreativeTests : TestBase
     }
 
     [Fact]
-    public void J31_OnlyCreativeSavesAfterItsLoadAndEachMapKeepsItsOwn()
+    public void OnlyCreativeSavesAfterItsLoadAndEachMapKeepsItsOwn()
     {
         PlayerPrefs.SetInt("Mode", 4);
         var early = new GameObject("LevelSave"); // awake but not started: a quit saves nothing

@@ -79,7 +79,7 @@ public class DestructionTests : TestBase
     }
 
     [Fact]
-    public void J32_HouseDamageHidesPiecesAndCollapsesTheUnanchored()
+    public void HouseDamageHidesPiecesAndCollapsesTheUnanchored()
     {
         var (a, _) = Houses();
         var wall = a.Meshtrans[0].gameObject;
@@ -206,7 +206,7 @@ public class DestructionTests : TestBase
     static Vector3 TreeAt(int id) { return Object.FindObjectOfType<Terrain>().terrainData.treeInstances[id].position; }
 
     [Fact]
-    public void J33_HitTreeTurnsImpostorShrinksAndFalls()
+    public void HitTreeTurnsImpostorShrinksAndFalls()
     {
         var w = World();
         var tree = Terrain(w)[0];
@@ -269,7 +269,7 @@ public class DestructionTests : TestBase
     }
 
     [Fact]
-    public void J34_RocketBoxScoresOnceAndToxicAreaHurtsOnTheMaster()
+    public void RocketBoxScoresOnceAndToxicAreaHurtsOnTheMaster()
     {
         PlayerPrefs.SetInt("Mode", 1);   // an offline match: this client is the master of its own room
         Scenes.Register();

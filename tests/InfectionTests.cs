@@ -67,7 +67,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J26_WavesCountDownSpawnAndAdvance()
+    public void WavesCountDownSpawnAndAdvance()
     {
         var bm = Match(1);
         Assert.Equal(400f, RenderSettings.fogEndDistance);
@@ -117,7 +117,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J26_RoomDifficultyBossesPushApartAndRespawnOnTheMountain()
+    public void RoomDifficultyBossesPushApartAndRespawnOnTheMountain()
     {
         Make<PlayerNetwork>();
         PhotonNetwork.ConnectUsingSettings("1");
@@ -154,7 +154,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J27_ZombieComesBitesAndDiesToTheShooter()
+    public void ZombieComesBitesAndDiesToTheShooter()
     {
         var bm = Match(1);
         var hill = Me.transform.position;
@@ -212,7 +212,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J27_ZombieHandedToAnotherClientIsMovedAndKilledThere()
+    public void ZombieHandedToAnotherClientIsMovedAndKilledThere()
     {
         Make<PlayerNetwork>();
         PhotonNetwork.ConnectUsingSettings("1");
@@ -238,7 +238,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J27_BossIsBigSlowOnFireAndOnlyItsShooterSeesTheHits()
+    public void BossIsBigSlowOnFireAndOnlyItsShooterSeesTheHits()
     {
         var bm = Match(2);
         ClearWave(bm);
@@ -289,7 +289,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J28_InfectionEndShowsTheDifficultysRecordAndPays()
+    public void InfectionEndShowsTheDifficultysRecordAndPays()
     {
         SaveSystem.SetInt("infectonR1", 4);
         SaveSystem.SetInt("wam", 100);
@@ -302,7 +302,7 @@ public class InfectionTests : TestBase
     }
 
     [Fact]
-    public void J28_UnbeatenRecordStaysAndSmallPayRounds()
+    public void UnbeatenRecordStaysAndSmallPayRounds()
     {
         SaveSystem.SetInt("infectonR4", 20);
         var end = DieAfterKills(4, 1);

@@ -76,7 +76,7 @@ public class MatchEndTests : TestBase
     private static Transform Slot(EmojisScript p, int i) { return p.transform.GetChild(i); }
 
     [Fact]
-    public void J22_EmotePickerPagesNamesLocksAndSendsTheEmote()
+    public void EmotePickerPagesNamesLocksAndSendsTheEmote()
     {
         var im = Match(1);
         SaveSystem.SetInt("emoji1", 1);
@@ -111,7 +111,7 @@ public class MatchEndTests : TestBase
     }
 
     [Fact]
-    public void J23_DeathShowsTheRankThenTheKillCamFollowsTheKiller()
+    public void DeathShowsTheRankThenTheKillCamFollowsTheKiller()
     {
         var im = Online("Bob", "Cid", "(4)Dan", "Eve");
         var bob = Remote(2);
@@ -155,7 +155,7 @@ public class MatchEndTests : TestBase
     }
 
     [Fact]
-    public void J23_LastOneInTheRoomWinsAfterFiveLonelySeconds()
+    public void LastOneInTheRoomWinsAfterFiveLonelySeconds()
     {
         var im = Online("Bob");
         Host.RemovePhotonPlayer(PhotonNetwork.playerList[1]);
@@ -173,7 +173,7 @@ public class MatchEndTests : TestBase
     }
 
     [Fact]
-    public void J23_OfflineRanksAmongTheAiShowsALateWinnerAndRespawnWins()
+    public void OfflineRanksAmongTheAiShowsALateWinnerAndRespawnWins()
     {
         var im = Match(1);
         var ai = Object.FindObjectOfType<SpawnEnemies>().enemiesCM.ToList();
@@ -206,7 +206,7 @@ public class MatchEndTests : TestBase
     }
 
     [Fact]
-    public void J24_VehiclePromptCameraSceneryAndFootsteps()
+    public void VehiclePromptCameraSceneryAndFootsteps()
     {
         var im = Match(1);
         var car = new GameObject("Car");
@@ -271,7 +271,7 @@ public class MatchEndTests : TestBase
     }
 
     [Fact]
-    public void J25_TrainRunsTheLoopOnTheServerClock()
+    public void TrainRunsTheLoopOnTheServerClock()
     {
         Match(1);
         var go = new GameObject("Train");

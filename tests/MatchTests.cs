@@ -15,7 +15,7 @@ public class MatchTests : TestBase
         Assert.True(Vector3.Distance(expected, actual) < eps, expected + " != " + actual);
 
     [Fact]
-    public void J18_MatchStartSpawnsPlayerAndArmedAi()
+    public void MatchStartSpawnsPlayerAndArmedAi()
     {
         SaveSystem.SetInt("Character", 1); SaveSystem.SetInt("Hat1", 3); SaveSystem.SetInt("Skin1", 2);
         var im = Load(1);
@@ -66,7 +66,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J18_DebugModeLandsAtARandomPointAtOnce()
+    public void DebugModeLandsAtARandomPointAtOnce()
     {
         var im = Load(1);
         im.DebugMode = true;
@@ -79,7 +79,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J18_ModesDecideAiAndStorm()
+    public void ModesDecideAiAndStorm()
     {
         var im = Load(0);
         var mini = Object.FindObjectOfType<MiniMapScript>();
@@ -98,7 +98,7 @@ public class MatchTests : TestBase
     private static int Gongs() => Object.FindObjectsOfType<MeshFilter>().Count(m => m.name == "WinGong(Clone)");
 
     [Fact]
-    public void J19_StormSteps()
+    public void StormSteps()
     {
         var im = Load(1);
         var storm = im.StormCylinder;
@@ -136,7 +136,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J19_MatchLengthFromPrefOrRoom()
+    public void MatchLengthFromPrefOrRoom()
     {
         PlayerPrefs.SetInt("gametime", 3);
         var im = Load(0);
@@ -147,7 +147,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J20_LootSpawnsOnceAfterThreeSeconds()
+    public void LootSpawnsOnceAfterThreeSeconds()
     {
         var im = Load(1);
         Host.Run(2.9f);
@@ -169,7 +169,7 @@ public class MatchTests : TestBase
     private static void Pickup(Vector3 pos, int id) => Scenes.Set(new GameObject("Pickup").AddComponent<PickUpWeapon>(), "weaponID", id).transform.position = pos;
 
     [Fact]
-    public void J20_SwInTheRoomStopsLootAndSearchSkipsStormChainsawsAndEmpty()
+    public void SwInTheRoomStopsLootAndSearchSkipsStormChainsawsAndEmpty()
     {
         var im = Load(1);
         PhotonNetwork.room.SetCustomProperties(new Hashtable { { "sw", true } });
@@ -189,7 +189,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J20_RandomPointStaysInBoundsAndCircle()
+    public void RandomPointStaysInBoundsAndCircle()
     {
         var im = Load(1);
         Host.Frame();
@@ -229,7 +229,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J21_HudShowsThePlayersState()
+    public void HudShowsThePlayersState()
     {
         var me = Jumped(out var hud);
         var items = IngameScript.weaponItems;
@@ -270,7 +270,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J21_AmmoRedOnlyWhenEmptyAndHiddenWithoutAGun()
+    public void AmmoRedOnlyWhenEmptyAndHiddenWithoutAGun()
     {
         var me = Jumped(out var hud);
         var ammo = hud.GetComponentInChildren<AmmoGui>();
@@ -307,7 +307,7 @@ public class MatchTests : TestBase
     }
 
     [Fact]
-    public void J21_MiniMapFollowsThePlayerAndOpensTheFullMap()
+    public void MiniMapFollowsThePlayerAndOpensTheFullMap()
     {
         var me = Jumped(out var hud);
         // Centred on the player: the map at minus its position, enemies at theirs, a tenth of world units.

@@ -30,7 +30,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J2_PanelsPopUpAndTutorial()
+    public void PanelsPopUpAndTutorial()
     {
         var menu = StartMenu();
         Assert.True(menu.RewardAlert.activeSelf && menu.InstagramAlert.activeSelf);
@@ -71,7 +71,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J3_FirstStartDailyRewardAndReturn()
+    public void FirstStartDailyRewardAndReturn()
     {
         Host.SetMemorySize(2500);
         var menu = StartMenu();
@@ -104,7 +104,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J3_LowMemoryLowersQualityAndResolution()
+    public void LowMemoryLowersQualityAndResolution()
     {
         Screen.SetResolution(600, 400, true);
         Host.SetMemorySize(1200);
@@ -122,7 +122,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J3_DailyCountsOnlyAfterADayAndUnderTwelve()
+    public void DailyCountsOnlyAfterADayAndUnderTwelve()
     {
         SaveSystem.SetString("StartTime", DateTime.Now.AddHours(-20).ToString("O"));
         SaveSystem.SetInt("Daily", 11);
@@ -142,7 +142,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J4_ReturnRewardsGoThroughTheMoneyPanel()
+    public void ReturnRewardsGoThroughTheMoneyPanel()
     {
         SaveSystem.SetInt("wam", 15);
         SaveSystem.SetInt("wax", 150);
@@ -165,7 +165,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J4_SpendingAndLevelUpShowOnThePanel()
+    public void SpendingAndLevelUpShowOnThePanel()
     {
         SaveSystem.SetInt("Money", 20);
         StartMenu();
@@ -184,7 +184,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J5_CharacterShop()
+    public void CharacterShop()
     {
         var menu = StartMenu();
         menu.ChangeCharacter(1);
@@ -243,7 +243,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J6_EmotePlaysOverTheSecondClipThenTheControllerReturns()
+    public void EmotePlaysOverTheSecondClipThenTheControllerReturns()
     {
         var menu = StartMenu();
         var animator = menu.CurrentCharacter.GetComponent<Animator>();
@@ -271,7 +271,7 @@ public class MenuPanelTests : TestBase
     }
 
     [Fact]
-    public void J7_WeaponLoadout()
+    public void WeaponLoadout()
     {
         var menu = StartMenu();
         var slots = OpenWeapons(menu);

@@ -5,7 +5,7 @@ using Xunit;
 public class MenuTests : TestBase
 {
     [Fact]
-    public void J1_ModePickerCyclesTheReachableModes()
+    public void ModePickerCyclesTheReachableModes()
     {
         SaveSystem.SetInt("offlinerecord", 3);
         Scenes.Register();

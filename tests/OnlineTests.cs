@@ -46,7 +46,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J14_PrivateRoomCodeIsKeptAndJoinedUpperCased()
+    public void PrivateRoomCodeIsKeptAndJoinedUpperCased()
     {
         PlayerPrefs.SetString("JoinPriv", "ab12");
         Host.AddRoom("CD34");
@@ -62,7 +62,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J14_JoinFailuresAreShown()
+    public void JoinFailuresAreShown()
     {
         var join = MakeJoinPanel(out var input, out var notExist);
         input.text = "zz9";
@@ -80,7 +80,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J15_LeavingTheMatchShowsTheOverlayAndLoadsTheMenu()
+    public void LeavingTheMatchShowsTheOverlayAndLoadsTheMenu()
     {
         GameObject message = null;
         RegisterScenes(() => Make<MessageOverlay>().Objects = new[] { message = new GameObject("Message") });
@@ -97,7 +97,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J15_EndScreenResetsOrLeavesToTheMenu()
+    public void EndScreenResetsOrLeavesToTheMenu()
     {
         RegisterScenes(() => new GameObject("Map"));
         Load("Western");
@@ -117,7 +117,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J15_LostConnectionInAnOnlineMatchShowsTheDisconnectedPanel()
+    public void LostConnectionInAnOnlineMatchShowsTheDisconnectedPanel()
     {
         Scenes.Register();
         PlayerPrefs.SetInt("Mode", 5);
@@ -134,7 +134,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J15_OfflineMatchStaysWhenPhotonDisconnects()
+    public void OfflineMatchStaysWhenPhotonDisconnects()
     {
         Scenes.Register();
         Load("Western");
@@ -151,7 +151,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J15_OneHubButtonIsKeptAndExitsToTheMenu()
+    public void OneHubButtonIsKeptAndExitsToTheMenu()
     {
         RegisterScenes(() => MakeHubButton(true));
         Load("Western");
@@ -167,7 +167,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J15_HubButtonActsOnlyOutsideTheMenuAndOnlyWithATexture()
+    public void HubButtonActsOnlyOutsideTheMenuAndOnlyWithATexture()
     {
         RegisterScenes(() => MakeHubButton(false), () => MakeHubButton(true));
         Load("Western");
@@ -191,7 +191,7 @@ public class OnlineTests : TestBase
     [InlineData(false, "R1", "offline")]
     [InlineData(true, "", "on master")]
     [InlineData(true, "R1", "playing")]
-    public void J16_FriendShowsOfflineOnMasterOrPlaying(bool online, string room, string state)
+    public void FriendShowsOfflineOnMasterOrPlaying(bool online, string room, string state)
     {
         var friend = new Friend("ann", online, room);
         Assert.Equal("ann\t is: " + state, friend.ToString());
@@ -199,7 +199,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J17_ManualViewSpawnsAboveTheHitPointThroughABufferedRpc()
+    public void ManualViewSpawnsAboveTheHitPointThroughABufferedRpc()
     {
         JoinRoom();
         var prefab = new GameObject("Cube", typeof(PhotonView), typeof(OnClickDestroy));
@@ -219,7 +219,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J17_MaterialFollowsTheOwnersColour()
+    public void MaterialFollowsTheOwnersColour()
     {
         JoinRoom();
         var bob = Host.AddPhotonPlayer("Bob");
@@ -243,7 +243,7 @@ public class OnlineTests : TestBase
     }
 
     [Fact]
-    public void J17_OneSecureKeysManagerAcrossLoads()
+    public void OneSecureKeysManagerAcrossLoads()
     {
         var keys = new GameObject("SecureKeysManager");
         Host.AddAsset("SecureKeysManager", keys);

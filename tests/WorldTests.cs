@@ -57,7 +57,7 @@ public class WorldTests : TestBase
     private static Mesh Shown(LodScript l) => l.GetComponent<SkinnedMeshRenderer>() ? l.GetComponent<SkinnedMeshRenderer>().sharedMesh : l.GetComponent<MeshFilter>().sharedMesh;
 
     [Fact]
-    public void J35_LodSwapsMeshByCameraDistance()
+    public void LodSwapsMeshByCameraDistance()
     {
         var cam = MainCamera().transform;
         var lods = Meshes(3);
@@ -88,7 +88,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J35_AsyncLodsLoadByMemoryAndQuality()
+    public void AsyncLodsLoadByMemoryAndQuality()
     {
         var cam = MainCamera().transform;
         var names = new[] { "Lods/Rock0", "Lods/Rock1", "Lods/Rock2" };
@@ -123,7 +123,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J36_LightmapsAppendAfterTheScenes()
+    public void LightmapsAppendAfterTheScenes()
     {
         LightmapSettings.lightmaps = new[] { new LightmapData(), new LightmapData() };
         var tex = Enumerable.Range(0, 4).Select(i => new Texture2D(1, 1) { name = "map" + i }).ToArray();
@@ -152,7 +152,7 @@ public class WorldTests : TestBase
     private static float SmallAngle(Quaternion q) => 2 * (float)Math.Asin(new Vector3(q.x, q.y, q.z).magnitude) * Mathf.Rad2Deg;
 
     [Fact]
-    public void J37_SceneryMoves()
+    public void SceneryMoves()
     {
         var tilt = Make<AddMustRotate>();
         var bone = Obj("Bone", typeof(BoneRotateHelper));
@@ -205,7 +205,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J37_TilingXUsesTheLowMaterialOnLowQuality()
+    public void TilingXUsesTheLowMaterialOnLowQuality()
     {
         QualitySettings.SetQualityLevel(1);
         var lowMat = new Material(Shader.Find("Mobile/Diffuse")) { name = "Low" };
@@ -224,7 +224,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J38_MeshTools()
+    public void MeshTools()
     {
         var body = new Mesh { vertices = new Vector3[3], triangles = new[] { 0, 1, 2 } };
         var baker = Obj("Baker", typeof(Bakemesh));
@@ -282,7 +282,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J39_FaceUpdateCrossFadesAndHoldsTheFaceLayer()
+    public void FaceUpdateCrossFadesAndHoldsTheFaceLayer()
     {
         var face = Obj("Face", typeof(Animator), typeof(FaceUpdate));
         var update = face.GetComponent<FaceUpdate>();
@@ -308,7 +308,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J39_ModoRunsItsModesInTurn()
+    public void ModoRunsItsModesInTurn()
     {
         typeof(Modo).GetField("count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);   // a fresh start
         var ran = new List<int>();
@@ -351,7 +351,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J40_CaptureWritesAFilePerChildAndSkin()
+    public void CaptureWritesAFilePerChildAndSkin()
     {
         InTempDir(dir =>
         {
@@ -379,7 +379,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J40_WithoutCapturemTheSpriteNamesTheFileAndCCapturesAgain()
+    public void WithoutCapturemTheSpriteNamesTheFileAndCCapturesAgain()
     {
         InTempDir(dir =>
         {
@@ -400,7 +400,7 @@ public class WorldTests : TestBase
     }
 
     [Fact]
-    public void J41_ProtectedPrefs()
+    public void ProtectedPrefs()
     {
         var log = Output(() =>
         {
