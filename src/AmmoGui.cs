@@ -28,7 +28,7 @@ public class AmmoGui : MonoBehaviour
 
 	private Gun gun;
 
-	private WaitForSeconds w01 = new WaitForSeconds(0.15f);
+	private WaitForSeconds w015 = new WaitForSeconds(0.15f);
 
 	/// <summary>
 	/// The static instance is the last one to wake, and it starts hidden.
@@ -120,7 +120,7 @@ public class AmmoGui : MonoBehaviour
 	{
 		for (;;)
 		{
-			yield return this.w01;
+			yield return this.w015;
 			if (!this.motor)
 			{
 				this.motor = CharacterMotor.myPlayer;

@@ -216,7 +216,7 @@ public class MenuScript : MonoBehaviour
         if (SaveSystem.HasKey("StartTime"))
         {
             Debug.LogError("dfsd: " + SaveSystem.GetString("StartTime", calculateDailyToday));
-            if (!DateTime.TryParseExact(SaveSystem.GetString("StartTime", calculateDailyToday), "O", CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime result))
+            if (!DateTime.TryParseExact(SaveSystem.GetString("StartTime", calculateDailyToday), "O", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime result))
             {
                 Debug.LogError("Time Parse Error");
                 result = DateTime.Today;
